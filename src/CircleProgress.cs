@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Doozy.Engine.UI;
 using UnityEngine;
 

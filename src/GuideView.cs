@@ -1,9 +1,9 @@
 using Core.Utilities;
+using PassengerTransportTycoon;
 using UnityEngine;
 using UnityEngine.UI;
 using Doozy.Engine.UI;
 using Doozy.Engine.Nody;
-using DG.Tweening;
 using Doozy.Engine;
 
 /// <summary>

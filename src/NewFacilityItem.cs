@@ -1,9 +1,7 @@
-using Core.Services;
 using Core.Utilities;
 using Doozy.Engine;
 using Doozy.Engine.Nody;
 using Doozy.Engine.UI;
-using Doozy.Engine.UI.Controls;
 using PassengerTransportTycoon;
 using System.Numerics;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Core.Input;
-using DG.Tweening;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Numerics;
-using DG.Tweening;
 using Doozy.Engine.UI;
 using PassengerTransportTycoon;
 using UnityEngine;
