@@ -301,7 +301,7 @@ namespace PassengerTransportTycoon.Nodes
                 }
 
                 // Move
-                transform.Translate((m_DestinationPoint - transform.position).normalized * speed * Time.deltaTime);
+                transform.Translate((m_DestinationPoint - transform.position).normalized * speed * Time.deltaTime, Space.World);
                 Turn(m_DestinationPoint - m_InitPosition); // Rotate the agent to look at te destination
                 OnMove();
             }

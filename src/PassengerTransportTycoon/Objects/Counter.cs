@@ -110,7 +110,7 @@ namespace PassengerTransportTycoon.Objects
                     FacilityCom coordinate = baseCom.gameObject.GetComponent<FacilityCom>();
                     if (coordinate != null)
                     {
-                        SingletonBase<GameDataManager>.instance.UpdateTaskValue(TaskType.FacilityEarn,coordinate.ConfigID, 1);
+                        SingletonBase<GameDataManager>.instance.UpdateTaskValue(0, coordinate.ConfigID, (int)TaskType.FacilityEarn, 1);
                     }
                 }
 

@@ -1,0 +1,157 @@
+// Stand-in for the Unity engine: Application, Debug, Resources, JsonUtility, plain asset and component holders
+// (Shader, Material, MeshRenderer, Animator, Sprite, TextAsset, Canvas, Avatar), AndroidJavaObject and UnityEvent.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static int targetFrameRate = -1;
+        public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent");
+    }
+
+    public static class Debug
+    {
+        /// <summary>Host switch: true silences all logging (for tests).</summary>
+        public static bool Muted;
+        public static void Log(object message) { if (!Muted) Console.WriteLine(message); }
+        public static void LogWarning(object message) { if (!Muted) Console.WriteLine("Warning: " + message); }
+        public static void LogError(object message) { if (!Muted) Console.Error.WriteLine("Error: " + message); }
+        public static void LogException(Exception e) => LogError(e);
+    }
+
+    public static class Resources
+    {
+        /// <summary>Text assets from the Resources folder beside the program; null for anything else, as for missing assets.</summary>
+        public static T Load<T>(string path) where T : Object
+        {
+            if (!typeof(T).IsAssignableFrom(typeof(TextAsset))) return null;
+            foreach (var ext in new[] { ".json", ".txt", ".bytes", "" })
+            {
+                var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
+                if (File.Exists(file)) return (T)(Object)new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
+    }
+
+    public static class JsonUtility
+    {
+        // Unity's rules: fields only, public or [SerializeField], not [NonSerialized].
+        class Fields : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type type)
+            {
+                var list = new List<MemberInfo>();
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) list.Add(f);
+                return list;
+            }
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
+            {
+                var p = base.CreateProperty(member, ms);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new Fields() };
+        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
+        public static string ToJson(object obj, bool prettyPrint = false) =>
+            JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+    }
+
+    public sealed class TextAsset : Object
+    {
+        public string text { get; }
+        public TextAsset(string text) { this.text = text; }
+    }
+    public sealed class Sprite : Object { }
+    public sealed class Avatar : Object { }
+    public class RuntimeAnimatorController : Object { }
+    public sealed class Canvas : Behaviour { }
+
+    public static class Shader
+    {
+        internal static readonly Dictionary<string, float> globals = new Dictionary<string, float>();
+        public static void SetGlobalFloat(string name, float value) => globals[name] = value;
+        public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out var v) ? v : 0;
+    }
+
+    public class Material : Object
+    {
+        public Vector2 mainTextureScale = Vector2.one;
+        public Color color = Color.white;
+        public Material() { }
+        public Material(Material source) { mainTextureScale = source.mainTextureScale; color = source.color; name = source.name; }
+    }
+
+    public class Renderer : Component
+    {
+        public Material sharedMaterial;
+        [SerializeField] Material instance;
+        public bool enabled = true;
+        /// <summary>As in Unity: the first read makes this renderer its own copy of the shared material.</summary>
+        public Material material
+        {
+            get => instance ??= sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial);
+            set => instance = sharedMaterial = value;
+        }
+    }
+    public class MeshRenderer : Renderer { }
+
+    public struct AnimatorStateInfo
+    {
+        internal string state;
+        public bool IsName(string name) => state == name;
+    }
+
+    public class Animator : Behaviour
+    {
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public Avatar avatar;
+        /// <summary>The current state's name; set by Play (the host uses Play to put the animator in a state).</summary>
+        public string stateName = "";
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        public void SetBool(string name, bool value) => bools[name] = value;
+        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+        public void Play(string stateName) => this.stateName = stateName;
+        public void Rebind() => bools.Clear();
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = stateName };
+    }
+
+    /// <summary>A Java object that records the calls made on it.</summary>
+    public class AndroidJavaObject
+    {
+        public readonly string className;
+        public readonly object[] args;
+        public readonly List<(string method, object[] args)> Calls = new List<(string, object[])>();
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; this.args = args; }
+        public void Call(string methodName, params object[] args) => Calls.Add((methodName, args));
+    }
+    public class AndroidJavaProxy
+    {
+        public readonly string javaInterface;
+        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    [Serializable]
+    public class UnityEvent
+    {
+        [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) => (listeners ??= new List<UnityAction>()).Add(call);
+        public void RemoveListener(UnityAction call) => listeners?.Remove(call);
+        public void RemoveAllListeners() => listeners?.Clear();
+        public void Invoke() { if (listeners != null) foreach (var l in listeners.ToArray()) l(); }
+    }
+}

@@ -1,0 +1,173 @@
+// Stand-in for the Unity engine: Object, Component, Behaviour, MonoBehaviour, GameObject and the script attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        [NonSerialized] internal bool destroyed;
+        [NonSerialized] string _name;
+        public virtual string name { get => _name; set => _name = value; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = a is null || a.destroyed, bn = b is null || b.destroyed;
+            return an || bn ? an && bn : ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
+        public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
+        public override int GetHashCode() => base.GetHashCode();
+        public override string ToString() => name + " (" + GetType().Name + ")";
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, null);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, false, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, position, rotation);
+
+        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void DestroyImmediate(Object obj) => Engine.Kill(obj);
+
+        /// <summary>Components of type T on active objects (not inactive ones, as in Unity).</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var list = new List<T>();
+            foreach (var g in Engine.objects.ToArray()) if (g.activeInHierarchy) list.AddRange(g.GetComponents<T>());
+            return list.ToArray();
+        }
+    }
+
+    public class Component : Object
+    {
+        [NonSerialized] internal GameObject go;
+        public GameObject gameObject => go;
+        public Transform transform => go.transform;
+        public override string name { get => go.name; set => go.name = value; }
+        public string tag { get => go.tag; set => go.tag = value; }
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public Component GetComponent(Type type) => go.GetComponent(type);
+        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+    }
+
+    public class Behaviour : Component
+    {
+        [NonSerialized] internal bool _enabled = true;
+        public bool enabled
+        {
+            get => _enabled;
+            set { if (_enabled == value) return; _enabled = value; if (this is MonoBehaviour mb && !destroyed) Engine.Refresh(mb); }
+        }
+        public bool isActiveAndEnabled => !destroyed && _enabled && go.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        [NonSerialized] internal bool awoken, started, onEnabled;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+        public void StopCoroutine(IEnumerator routine) => Engine.coroutines.ForEach(c => { if (c.owner == this && c.stack.Contains(routine)) c.done = true; });
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public sealed class GameObject : Object
+    {
+        [NonSerialized] internal readonly List<Component> components = new List<Component>();
+        [NonSerialized] internal bool active = true, dying;
+        public string tag = "Untagged";
+        public int layer;
+
+        internal GameObject(bool raw) { }
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Engine.Attach(this, new Transform());
+            Engine.objects.Add(this);
+            foreach (var t in components) AddComponent(t);
+        }
+
+        public Transform transform => (Transform)components[0];
+        public GameObject gameObject => this;
+        public bool activeSelf => active;
+        public bool activeInHierarchy => !destroyed && active && (transform.parent is null || transform.parent.go.activeInHierarchy);
+        public void SetActive(bool value)
+        {
+            if (active == value || destroyed) return;
+            active = value;
+            Engine.Refresh(this);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                    if (t != null && GetComponent(t) == null) AddComponent(t);
+            if (type == typeof(RectTransform) && !(transform is RectTransform)) return Engine.SwapTransform(this);
+            if (typeof(Transform).IsAssignableFrom(type)) return transform;
+            var c = (Component)Activator.CreateInstance(type, true);
+            Engine.Attach(this, c);
+            Engine.Register(c);
+            if (c is MonoBehaviour mb) Engine.Refresh(mb);
+            return c;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (var c in components) if (c is T t && !c.destroyed) return t;
+            return default;
+        }
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+            return null;
+        }
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (var c in components) if (c is T t && !c.destroyed) list.Add(t);
+            return list.ToArray();
+        }
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            var all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default;
+        }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            foreach (var g in Engine.Subtree(this))
+                if (includeInactive || g.activeInHierarchy) list.AddRange(g.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (var g in Engine.objects) if (g.name == name && g.activeInHierarchy) return g;
+            return null;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)] public abstract class PropertyAttribute : Attribute { }
+    public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public sealed class MinAttribute : PropertyAttribute { public readonly float min; public MinAttribute(float min) { this.min = min; } }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+    }
+}
