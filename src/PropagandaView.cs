@@ -63,10 +63,11 @@ public class PropagandaView : MonoBehaviour
         var data = SingletonBase<GameConfigManager>.instance.Config.PropagandaConfig[index];
         _id = data.id;
         _cost = 0;
-        // Starts at 1 to leave out the park (facility 0) from the income sum.
+        // Starts at 1 to leave out the park (facility 0) from the income sum; locked facilities earn nothing.
         for (int i = 1; i < SingletonBase<GameDataManager>.instance.Domain.facilities.Length; i++)
         {
-            _cost += Global.FacilityEarnPerS(SingletonBase<GameDataManager>.instance.Domain.facilities[i].id);
+            if (!SingletonBase<GameDataManager>.instance.Domain.facilities[i].isLock)
+                _cost += Global.FacilityEarnPerS(SingletonBase<GameDataManager>.instance.Domain.facilities[i].id);
         }
         _cost *= BigInteger.Parse(data.newCost); ;
         titleText.text = data.name;

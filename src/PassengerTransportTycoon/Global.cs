@@ -470,7 +470,7 @@ namespace PassengerTransportTycoon
             {
                 // t is quantised to 1/10000 steps so the interpolation stays in integer maths.
                 int s = (int) (Mathf.Clamp01(t) * 10000);
-                num = a + (b - a) * s;
+                num = a * 10000 + (b - a) * s;
                 num /= 10000;
             }
 
