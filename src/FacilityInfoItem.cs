@@ -64,7 +64,7 @@ public class FacilityInfoItem : MonoBehaviour
         // earns less hides "lowest". A rival with equal income hides neither.
         lowestGO.SetActive(true);
         bestGO.SetActive(true);
-        for (int i = 0; i < SingletonBase<GameDataManager>.instance.Domain.facilities.Length; i++)
+        for (int i = 1; i < SingletonBase<GameDataManager>.instance.Domain.facilities.Length; i++)
         {
             FacilityDomain fd = SingletonBase<GameDataManager>.instance.Domain.facilities[i];
             if (fd.isLock) continue;
