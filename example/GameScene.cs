@@ -80,6 +80,7 @@ public static class GameScene
 
         var parking = Spawner("ParkingSpace", 101, new Vector3(-10, 0, 3), walkStart, passenger);
         parking.spawnInterval = 0.5f;
+        parking.spawnMaxNum = 0;
         var space = parking.gameObject.AddComponent<ParkingSpace>();
         space.stopNode = parkStop;
         space.onNode = walkStart;
