@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Core.Utilities;
-using Doozy.Engine.UI;
 using UnityEngine;
 
 /// <summary>
@@ -26,15 +25,6 @@ public static class Program
             var game = GameManager.instance;
             int queue = game.facilityQueueDic.Values.Concat(game.buildQueueDic.Values).Sum(q => q.Sum());
             Console.WriteLine($"{t,5}s  money {data.GetMoney()}  diamonds {data.GetDiamond()}  passengers {game.personCount}  cars parked {game.CarParkCount}  queue {queue}  guide step {data.Domain.guideStepId}");
-            if (UIPopup.AnyPopupVisible)
-            {
-                var offline = UnityEngine.Object.FindObjectsOfType<Popup_Offline>().FirstOrDefault();
-                if (offline)
-                {
-                    Console.WriteLine($"       offline popup: {offline.desText.text}, {offline.offLineMoneyText.text}; collected");
-                    offline.getEarnMoney();
-                }
-            }
         }
         Host.SendQuit();
     }
