@@ -23,12 +23,11 @@ using Vector3 = UnityEngine.Vector3;
 public class AdTests
 {
     static GameDataDomain Domain => Scene.Data.Domain;
-    static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
 
     // Stops the example's spawners, so money moves only by what a test does.
     static void Quiet()
     {
-        foreach (var s in All<InitialSpawnPoint>())
+        foreach (var s in Scene.All<InitialSpawnPoint>())
         {
             s.isSpawning = false;
         }
@@ -38,11 +37,7 @@ public class AdTests
     {
         var t = Host.Prefab("Popup_Offline");
         t.AddComponent<UIPopup>();
-        var p = t.AddComponent<Popup_Offline>();
-        p.offLineMoneyText = Scene.Text(t, "money");
-        p.desText = Scene.Text(t, "des");
-        p.AdGetButton = Scene.Button(t, "ad");
-        p.DiamondButton = Scene.Button(t, "diamond");
+        Scene.Wire<Popup_Offline>(t);
         UIPopupManager.Register("Popup_Offline", t);
     }
 
@@ -50,14 +45,7 @@ public class AdTests
     {
         var t = Host.Prefab("Popup_Vip");
         t.AddComponent<UIPopup>();
-        var p = t.AddComponent<Popup_Vip>();
-        p.TitleText = Scene.Text(t, "title");
-        p.DesText = Scene.Text(t, "des");
-        p.NumText = Scene.Text(t, "num");
-        p.IconImg = Scene.Child<Image>(t, "icon");
-        p.AwardTypeImg = Scene.Child<Image>(t, "award");
-        p.WatchBtn = Scene.Button(t);
-        p.Res = Enum.GetValues<VipType>().Select(v => new VipPopRes { type = v, title = v + " title", des = v + " des", icon = new Sprite(), award = new Sprite() }).ToArray();
+        Scene.Wire<Popup_Vip>(t).Res = Enum.GetValues<VipType>().Select(v => new VipPopRes { type = v, title = v + " title", des = v + " des", icon = new Sprite(), award = new Sprite() }).ToArray();
         UIPopupManager.Register("Popup_Vip", t);
     }
 
@@ -112,7 +100,7 @@ public class AdTests
         Domain.offLineSecond -= seconds;
         Host.SendPause(false);
         Host.RunFrames(1);
-        return Assert.Single(All<Popup_Offline>());
+        return Assert.Single(Scene.All<Popup_Offline>());
     }
 
     [Fact]
@@ -123,7 +111,7 @@ public class AdTests
         RegisterOffline();
         Host.RunSeconds(1);
         Assert.True(GameManager.instance.isApplicationPause);
-        Assert.Empty(All<Popup_Offline>());
+        Assert.Empty(Scene.All<Popup_Offline>());
 
         Host.SendPause(true);
         Assert.InRange(Domain.offLineSecond, Global.GetTimeStamp() - 1, Global.GetTimeStamp());
@@ -132,7 +120,7 @@ public class AdTests
         long away = Scene.Data.OfflineInterval;
         Assert.InRange(away, 600, 601);
         Host.RunFrames(1);
-        var popup = Assert.Single(All<Popup_Offline>());
+        var popup = Assert.Single(Scene.All<Popup_Offline>());
         var pay = Global.GetOfflineMoney(away);
         Assert.True(pay > 0);
         Assert.Equal(Global.serializeNumber(pay), popup.offLineMoneyText.text);
@@ -150,7 +138,7 @@ public class AdTests
         popup.WatchAd();
         Assert.Equal(money + pay * 2, Scene.Money);
         Host.RunFrames(1);
-        Assert.Empty(All<Popup_Offline>());
+        Assert.Empty(Scene.All<Popup_Offline>());
 
         popup = Away(600);
         pay = Global.GetOfflineMoney(Scene.Data.OfflineInterval);
@@ -174,7 +162,7 @@ public class AdTests
         popup.getEarnMoney();
         Assert.Equal(money + pay, Scene.Money);
         Host.RunFrames(1);
-        Assert.Empty(All<Popup_Offline>());
+        Assert.Empty(Scene.All<Popup_Offline>());
         Assert.Empty(Host.Errors);
     }
 
@@ -191,7 +179,7 @@ public class AdTests
         Domain.offLineSecond = Global.GetTimeStamp() - away;
         Scene.Data.OnApplicationPause(false);
         Assert.InRange(Scene.Data.OfflineInterval, interval, interval + 1);
-        Assert.Equal(popup, All<Popup_Offline>().Length == 1);
+        Assert.Equal(popup, Scene.All<Popup_Offline>().Length == 1);
     }
 
     [Fact]
@@ -285,7 +273,7 @@ public class AdTests
         Assert.NotEqual(isBus, icons.Find("CashSpeed").gameObject.activeSelf);
 
         menu.OnAdButton();
-        var vip = Assert.Single(All<Popup_Vip>());
+        var vip = Assert.Single(Scene.All<Popup_Vip>());
         Assert.Equal(isBus ? "Bus title" : "CashSpeed title", vip.TitleText.text);
         Assert.Equal(isBus ? Global.serializeNumber((int)Global.PersonPerMinute() * 3) : "2x速度", vip.NumText.text);
         RewardVideoAd.FailNext = true;
@@ -301,7 +289,7 @@ public class AdTests
             Assert.False(GameManager.instance.isCashSpeedUp);
             Host.RunSeconds(1.1f);
             Assert.Equal(0, spawner.spawnMaxNum);
-            var sent = Assert.Single(All<Transport>(), t => t.name.StartsWith("Bus"));
+            var sent = Assert.Single(Scene.All<Transport>(), t => t.name.StartsWith("Bus"));
             Assert.Equal((int)Global.PersonPerMinute() * 3, sent.maxPassenger);
             Assert.Equal(sent.maxPassenger, sent.curPassenger);
             Assert.True(sent.isCar);
@@ -336,31 +324,31 @@ public class AdTests
         go.SetActive(true);
 
         Host.RunSeconds(119);
-        Assert.DoesNotContain(All<Agent>(), a => a.name.StartsWith("Car_vip"));
+        Assert.DoesNotContain(Scene.All<Agent>(), a => a.name.StartsWith("Car_vip"));
         Agent car = null;
         while (!car && Time.time < 182)
         {
             Host.RunFrames(1);
-            car = All<Agent>().FirstOrDefault(a => a.name.StartsWith("Car_vip"));
+            car = Scene.All<Agent>().FirstOrDefault(a => a.name.StartsWith("Car_vip"));
         }
         Assert.NotNull(car);
         Assert.False(path.endGo.activeSelf);
         Assert.False(car.transform.Find("BasicZoneYellow").gameObject.activeSelf);
         Scene.Tap(car.transform.position);
-        Assert.Empty(All<Popup_Vip>());
+        Assert.Empty(Scene.All<Popup_Vip>());
 
         Host.RunSeconds(5);
         Assert.True((path.stopNode.transform.position - car.transform.position).magnitude < 0.2f);
         Assert.True(car.transform.Find("BasicZoneYellow").gameObject.activeSelf);
         Scene.Tap(car.transform.position);
-        var vip = Assert.Single(All<Popup_Vip>());
+        var vip = Assert.Single(Scene.All<Popup_Vip>());
         Assert.Equal("Car title", vip.TitleText.text);
         var money = Scene.Money;
         vip.GetAward();
         var award = Scene.Money - money;
         Assert.True(Between(award, 600, 719));
         Assert.Equal(Global.serializeNumber(award), vip.NumText.text);
-        Assert.Contains(All<Transform>(), t => t.name == "PE_MoneyBlast" && (t.position - car.transform.position - Vector3.up).magnitude < 0.01f);
+        Assert.Contains(Scene.All<Transform>(), t => t.name == "PE_MoneyBlast" && (t.position - car.transform.position - Vector3.up).magnitude < 0.01f);
         Assert.True(path.endGo.activeSelf);
 
         Host.RunSeconds(119);
@@ -398,7 +386,7 @@ public class AdTests
         Assert.True(feiji.GetBool("Down"));
         Host.RunSeconds(5);
         Assert.True(menu.TuHaoGroup.IsVisible);
-        var visitor = Assert.Single(All<Agent>(), a => a.name.StartsWith("TuHao"));
+        var visitor = Assert.Single(Scene.All<Agent>(), a => a.name.StartsWith("TuHao"));
         Assert.True((tuhao.stopNode.transform.position - visitor.transform.position).magnitude < 0.2f);
 
         var look = UnityEngine.Camera.main.transform.forward;
@@ -406,12 +394,12 @@ public class AdTests
         Assert.True(menu.TuHaoGroup.IsHidden);
         Assert.Equal(CameraState.RunAndNoEffect, GuideManager.instance.cameraState);
         Host.RunSeconds(1);
-        Assert.Empty(All<Popup_Vip>());
-        for (int i = 0; i < 500 && All<Popup_Vip>().Length == 0; i++)
+        Assert.Empty(Scene.All<Popup_Vip>());
+        for (int i = 0; i < 500 && Scene.All<Popup_Vip>().Length == 0; i++)
         {
             Host.RunFrames(1);
         }
-        var vip = Assert.Single(All<Popup_Vip>());
+        var vip = Assert.Single(Scene.All<Popup_Vip>());
         Assert.Equal(CameraState.Stop, GuideManager.instance.cameraState);
         var park = GameObject.Find("Facility_0").transform.position - UnityEngine.Camera.main.transform.position;
         Assert.True(Vector3.Angle(park, UnityEngine.Camera.main.transform.forward) < 1 && Vector3.Angle(park, look) > 1);
@@ -420,7 +408,7 @@ public class AdTests
         vip.GetAward();
         var award = Scene.Money - money;
         Assert.True(Between(award, 240, 359) || Between(award, 600, 719));
-        Assert.Contains(All<Transform>(), t => t.name == "PE_MoneyBlast");
+        Assert.Contains(Scene.All<Transform>(), t => t.name == "PE_MoneyBlast");
         Assert.True(tuhao.stopNode.GetComponent<FixedNodeSelector>().enabled);
 
         Host.RunSeconds(3);
@@ -456,7 +444,7 @@ public class AdTests
         Scene.Tap(go.transform.position);
         Assert.True(Between(Scene.Money - money, 120, 179));
         Assert.Equal(1, Domain.tasks.Single(t => t.id == 5).value);
-        Assert.Contains(All<Transform>(), t => t.name == "PE_MoneyBlast");
+        Assert.Contains(Scene.All<Transform>(), t => t.name == "PE_MoneyBlast");
         Assert.False(machine.GetEffect.activeSelf);
         money = Scene.Money;
         Scene.Tap(go.transform.position);
@@ -468,7 +456,7 @@ public class AdTests
     public void Guide_StepsAdvanceByTimeAndGameActionsThenPhaseTwoAndTheEnd()
     {
         Scene.Game(0);
-        var view = All<GuideView>().Single();
+        var view = Scene.All<GuideView>().Single();
         var config = SingletonBase<GameConfigManager>.instance;
         Host.RunSeconds(4.5f);
         Assert.Equal(0, Domain.guideStepId);
@@ -510,7 +498,7 @@ public class AdTests
         Host.RunFrames(2);
         Assert.Equal(101, Domain.guideStepId);
         Assert.True(guide.IsVisible);
-        Assert.Equal(config.GetGuideDataById(101).des, All<GuideView>().Single().DesText.text);
+        Assert.Equal(config.GetGuideDataById(101).des, Scene.All<GuideView>().Single().DesText.text);
 
         Assert.NotEqual("MainMenu", GraphController.Get("TransportGraphController").ActiveNodeName);
         Domain.guideStepId = 105;

@@ -66,6 +66,26 @@ static class Scene
         return Child<Transform>(parent, name).gameObject;
     }
 
+    public static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
+
+    /// <summary>
+    /// Adds T and links each empty GameObject or component field (prefab fields aside) to a child of
+    /// its own, as a prefab's inspector links them.
+    /// </summary>
+    public static T Wire<T>(GameObject go) where T : Component
+    {
+        var c = go.AddComponent<T>();
+        foreach (var f in typeof(T).GetFields())
+        {
+            if (f.GetValue(c) != null || f.Name.ToLower().Contains("prefab") ||
+                !(f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+                continue;
+            var child = Child(go, f.Name);
+            f.SetValue(c, f.FieldType == typeof(GameObject) ? child : f.FieldType == typeof(Transform) ? child.transform : child.AddComponent(f.FieldType));
+        }
+        return c;
+    }
+
     public static Text Text(GameObject parent, string name = "text") => Child<Text>(parent, name);
     public static UIButton Button(GameObject parent, string name = "button") => Child<UIButton>(parent, name);
 

@@ -25,14 +25,13 @@ using Vector3 = UnityEngine.Vector3;
 public class SimulationTests
 {
     static GameManager Gm => GameManager.instance;
-    static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
-    static int Named(string name) => All<Transform>().Count(t => t.name == name);
+    static int Named(string name) => Scene.All<Transform>().Count(t => t.name == name);
 
     [Fact]
     public void Passengers_CarsParkTheStopSpawnsOneToThreeWhoQueuePayWithTheEffectAndLeave()
     {
         Scene.Game();
-        var space = All<ParkingSpace>().Single();
+        var space = Scene.All<ParkingSpace>().Single();
         var door = space.GetComponent<InitialSpawnPoint>();
         door.spawnMaxNum = 0; // people come only from parked cars, as the stop's spawner starts in a scene
         var stopSpawns = new List<int>();
@@ -43,14 +42,14 @@ public class SimulationTests
         BigInteger owed = 0;
         GameScene.BuildingCounter.passengerNode.agentReached += a => firstQueue++;
         GameScene.StationCounter.passengerNode.agentReached += a => stationQueue++;
-        foreach (var c in All<Counter>())
+        foreach (var c in Scene.All<Counter>())
         {
             c.passengerNode.agentLeft += a =>
             {
                 paid++;
                 owed += c.earnMoney;
                 var text = "+" + Global.serializeNumber(c.earnMoney);
-                shown += All<ParticleText>().Any(t => t.GetComponent<Text>().text == text && t.objectToFollow.name == "PE_MoneyBlast"
+                shown += Scene.All<ParticleText>().Any(t => t.GetComponent<Text>().text == text && t.objectToFollow.name == "PE_MoneyBlast"
                     && t.objectToFollow.position == a.transform.position + Vector3.up) ? 1 : 0;
             };
         }
@@ -62,7 +61,7 @@ public class SimulationTests
             parkDrops += Gm.CarParkCount < maxPark ? 1 : 0;
             maxPark = Math.Max(maxPark, Gm.CarParkCount);
             maxPeople = Math.Max(maxPeople, Gm.personCount);
-            foreach (var t in All<Transform>().Where(t => t.name == "PE_Angry"))
+            foreach (var t in Scene.All<Transform>().Where(t => t.name == "PE_Angry"))
             {
                 angry.Add(t.gameObject);
             }
@@ -84,7 +83,7 @@ public class SimulationTests
     {
         Scene.Game();
         GameScene.CarSpawner.isSpawning = GameScene.StationSpawner.isSpawning = false;
-        var door = All<ParkingSpace>().Single().GetComponent<InitialSpawnPoint>();
+        var door = Scene.All<ParkingSpace>().Single().GetComponent<InitialSpawnPoint>();
         door.isSpawning = false;
         GameScene.CarSpawner.isSpawning = true;
         Gm.CarParkCount = Global.ParkCout();
@@ -110,7 +109,7 @@ public class SimulationTests
         train.startNode = GameScene.StationSpawner.startNode;
         train.Prefabs = GameScene.StationSpawner.Prefabs;
         Host.RunSeconds(Global.FacilityInterval(11) + 1);
-        var t = All<Transport>().Single(v => !v.isCar);
+        var t = Scene.All<Transport>().Single(v => !v.isCar);
         Assert.Equal((0, Global.FacilitySeat(11)), (t.curPassenger, t.maxPassenger));
         Assert.Empty(Host.Errors);
     }
@@ -124,7 +123,7 @@ public class SimulationTests
         var indicator = new GameObject("Indicator").AddComponent<Indicator>();
         indicator.text = indicator.gameObject.AddComponent<TextMeshPro>();
         indicator.spawnPoint = sp;
-        var progress = All<CircleProgress>().Single(p => p.objectToFollow == GameScene.BuildingCounter.player).GetComponent<Progressor>();
+        var progress = Scene.All<CircleProgress>().Single(p => p.objectToFollow == GameScene.BuildingCounter.player).GetComponent<Progressor>();
         var arrived = new List<int>();
         var unloaded = new List<int>();
         var loaded = new List<int>();
@@ -219,11 +218,11 @@ public class SimulationTests
         Host.RunFrames(1);
         Scene.Data.Domain.guideStepId = 3;
         PointerActionInfo At(Component c) => new PointerActionInfo { currentPosition = Camera.main.WorldToScreenPoint(c.transform.position) };
-        foreach (var f in All<FacilityCom>())
+        foreach (var f in Scene.All<FacilityCom>())
         {
             f.OnTapped(At(f));
         }
-        foreach (var b in All<BuildingCom>())
+        foreach (var b in Scene.All<BuildingCom>())
         {
             b.OnTapped(At(b));
         }
@@ -255,7 +254,7 @@ public class SimulationTests
         Assert.Null(blast.transform.parent);
         Assert.Equal(new Vector3(1, 1, 2), blast.transform.position);
         Assert.Equal(new Vector3(1, 1, 2), angry.transform.position);
-        var text = All<ParticleText>().Single();
+        var text = Scene.All<ParticleText>().Single();
         Assert.Equal("+1.50K", text.GetComponent<Text>().text);
         Assert.Equal(EffectsManager.instance.GameWorldCanvas.transform, text.transform.parent);
         Assert.Equal(blast.transform, text.objectToFollow);
@@ -271,7 +270,7 @@ public class SimulationTests
         Host.RunSeconds(0.5f);
         Assert.True(!angry && !blast);
         Host.RunFrames(1);
-        Assert.Empty(All<ParticleText>());
+        Assert.Empty(Scene.All<ParticleText>());
         Assert.Equal(1, Named("PE_ExplosionWhite"));
         Assert.Empty(Host.Errors);
     }
@@ -400,7 +399,7 @@ public class SimulationTests
         Sel<FixedNodeSelector>(a, q);
         Spawner(a, 2, 0.5f);
         Host.RunSeconds(6);
-        var at = All<Agent>().Select(x => x.currentNode).ToList();
+        var at = Scene.All<Agent>().Select(x => x.currentNode).ToList();
         Assert.Equal(new[] { r, mayReach ? q : a }.ToHashSet(), at.ToHashSet());
         Assert.Equal(1, r.GetAgentsCount());
         Assert.Empty(Host.Errors);
@@ -418,7 +417,7 @@ public class SimulationTests
         Sel<FixedNodeSelector>(a, q);
         var s = Spawner(a, 3, 0.3f);
         Host.RunSeconds(5);
-        var agents = All<Agent>().OrderBy(x => x.transform.position.z).ToArray();
+        var agents = Scene.All<Agent>().OrderBy(x => x.transform.position.z).ToArray();
         Assert.Equal(3, agents.Length);
         Assert.InRange(agents[2].transform.position.z, 7.8f, 8.2f);
         Assert.True(agents[2].transform.position.z - agents[1].transform.position.z > 0.85f);
@@ -431,12 +430,12 @@ public class SimulationTests
         }
         gate.enabled = true;
         Host.RunSeconds(5);
-        Assert.Empty(All<Agent>());
+        Assert.Empty(Scene.All<Agent>());
         Assert.Equal(0, q.GetAgentsCount());
         Assert.All(agents, x => Assert.False(x.gameObject.activeSelf));
         s.spawnMaxNum = 3;
         Host.RunSeconds(1.2f);
-        var again = All<Agent>();
+        var again = Scene.All<Agent>();
         Assert.Equal(agents.ToHashSet(), again.ToHashSet());
         Assert.All(again, x => Assert.False(x.isShowedExpression));
         Assert.All(again, x => Assert.NotEqual(end, x.currentNode));

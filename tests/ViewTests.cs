@@ -17,31 +17,13 @@ public class ViewTests
     static GameConfig Cfg => GameConfigManager.instance.Config;
 
     /// <summary>
-    /// Adds T and links each empty GameObject or component field (prefab fields aside) to a child of
-    /// its own, as a prefab's inspector links them.
-    /// </summary>
-    static T Wire<T>(GameObject go) where T : Component
-    {
-        var c = go.AddComponent<T>();
-        foreach (var f in typeof(T).GetFields())
-        {
-            if (f.GetValue(c) != null || f.Name.ToLower().Contains("prefab") ||
-                !(f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
-                continue;
-            var child = Scene.Child(go, f.Name);
-            f.SetValue(c, f.FieldType == typeof(GameObject) ? child : f.FieldType == typeof(Transform) ? child.transform : child.AddComponent(f.FieldType));
-        }
-        return c;
-    }
-
-    /// <summary>
     /// LvUpFacilityView with its page prefab (three FacilityLvUpItem rows), woken and two frames on.
     /// </summary>
     static LvUpFacilityView FacilityPages()
     {
         var page = Host.Prefab("FacilityPage");
         page.AddComponent<UIView>();
-        var child = Wire<LvUpFacilityChildView>(page);
+        var child = Scene.Wire<LvUpFacilityChildView>(page);
         child.addText = Scene.Text(Scene.Child(page, "add"));
         foreach (var g in new[] { child.valueGo1, child.valueGo2, child.valueGo3, child.valueGo4 })
         {
@@ -51,7 +33,7 @@ public class ViewTests
         child.lvUpItems = new FacilityLvUpItem[3];
         for (int i = 0; i < 3; i++)
         {
-            child.lvUpItems[i] = Wire<FacilityLvUpItem>(Scene.Child<UIView>(page, "item" + i).gameObject);
+            child.lvUpItems[i] = Scene.Wire<FacilityLvUpItem>(Scene.Child<UIView>(page, "item" + i).gameObject);
             child.lvUpItems[i].MaxLvText.SetActive(false);
         }
         var go = Scene.Asleep("LvUpFacility");
@@ -72,9 +54,9 @@ public class ViewTests
     {
         Scene.Game();
         var row = Host.Prefab("NewFacilityItem");
-        Wire<NewFacilityItem>(row);
+        Scene.Wire<NewFacilityItem>(row);
         var go = Scene.Asleep("FacilityView");
-        var view = Wire<FacilityView>(go);
+        var view = Scene.Wire<FacilityView>(go);
         view.itemPrefab = row;
         var shop = Scene.Asleep("Facility_2");
         shop.transform.position = new Vector3(-10, 0, 15);
@@ -189,7 +171,7 @@ public class ViewTests
 
         var popup = Host.Prefab("Popup_Info");
         popup.AddComponent<UIPopup>();
-        var info = Wire<Popup_Info>(popup);
+        var info = Scene.Wire<Popup_Info>(popup);
         info.Info_item_prefab = Host.Prefab("InfoRow");
         Scene.Text(info.Info_item_prefab, "title");
         Scene.Child<Image>(Scene.Child(info.Info_item_prefab, "Icon_bg"), "Icon");
@@ -240,11 +222,11 @@ public class ViewTests
         Message.AddListener<GameEventMessage>("GoTo Park", m => opened = m.Source);
         var go = Scene.Asleep("Park");
         go.AddComponent<UIView>();
-        var view = Wire<LvUpParkChildView>(go);
+        var view = Scene.Wire<LvUpParkChildView>(go);
         view.lvUpItems = new ParkLvUpItem[3];
         for (int i = 0; i < 3; i++)
         {
-            view.lvUpItems[i] = Wire<ParkLvUpItem>(Scene.Child<UIView>(go, "item" + i).gameObject);
+            view.lvUpItems[i] = Scene.Wire<ParkLvUpItem>(Scene.Child<UIView>(go, "item" + i).gameObject);
             view.lvUpItems[i].MaxLvText.SetActive(false);
         }
         go.SetActive(true);
@@ -292,11 +274,11 @@ public class ViewTests
         var ui = go.AddComponent<UIView>();
         ui.ViewCategory = "Transport";
         ui.ViewName = "LvUp Building";
-        var view = Wire<LvUpBuildingView>(go);
+        var view = Scene.Wire<LvUpBuildingView>(go);
         view.itemPrefab = Host.Prefab("BuildItem");
-        Wire<LvUpBuildItem>(view.itemPrefab).MaxLvText.SetActive(false);
+        Scene.Wire<LvUpBuildItem>(view.itemPrefab).MaxLvText.SetActive(false);
         view.buildNewPrefab = Host.Prefab("NewBuild");
-        Wire<NewBuildItem>(view.buildNewPrefab);
+        Scene.Wire<NewBuildItem>(view.buildNewPrefab);
         var ticket = Scene.Asleep("TicketMachine");
         ticket.AddComponent<TicketMachine>();
         var models = Scene.Child(ticket, "models");
@@ -367,7 +349,7 @@ public class ViewTests
     {
         Scene.Game();
         var go = Scene.Asleep("Propaganda");
-        var view = Wire<PropagandaView>(go);
+        var view = Scene.Wire<PropagandaView>(go);
         view.runnigText.SetActive(false);
         go.SetActive(true);
         Host.RunFrames(1);
@@ -408,10 +390,10 @@ public class ViewTests
         Scene.Game();
         Scene.Data.UnlockFacilityById(2);
         var row = Host.Prefab("InfoRow");
-        Wire<FacilityInfoItem>(row);
+        Scene.Wire<FacilityInfoItem>(row);
         var go = Scene.Asleep("Property");
         go.AddComponent<UIView>();
-        var view = Wire<PropertyView>(go);
+        var view = Scene.Wire<PropertyView>(go);
         view.itemPrefab = row;
         go.SetActive(true);
         GameManager.instance.facilityQueueDic[2][0] = 4;
@@ -440,10 +422,10 @@ public class ViewTests
     {
         Scene.Game();
         var row = Host.Prefab("TaskRow");
-        Wire<TaskItem>(row);
+        Scene.Wire<TaskItem>(row);
         var go = Scene.Asleep("Tasks");
         go.AddComponent<UIView>();
-        var view = Wire<TaskView>(go);
+        var view = Scene.Wire<TaskView>(go);
         view.itemPrefab = row;
         go.SetActive(true);
         Host.RunFrames(1);
@@ -481,7 +463,7 @@ public class ViewTests
         Scene.Fresh();
         Host.RunSeconds(1);
         var go = Scene.Asleep("Top");
-        var top = Wire<TopView>(go);
+        var top = Scene.Wire<TopView>(go);
         go.SetActive(true);
         Host.RunFrames(1);
         Assert.Equal(("50K", "0"), (top.moneyText.text, top.diamondText.text));
