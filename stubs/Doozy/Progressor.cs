@@ -8,8 +8,6 @@ namespace Doozy.Engine.Progress
         public float MinValue { get; private set; }
         public float MaxValue { get; private set; } = 1;
         public float Value { get; private set; }
-        /// <summary>Where Value stands in the range, 0..1 (0 for an empty range).</summary>
-        public float Progress => MaxValue > MinValue ? (Value - MinValue) / (MaxValue - MinValue) : 0;
 
         public void SetMin(float value) { MinValue = value; SetValue(Value); }
         public void SetMax(float value) { MaxValue = value; SetValue(Value); }

@@ -9,7 +9,6 @@ namespace Doozy.Engine.UI
         static readonly List<UIPopup> Live = new List<UIPopup>();
 
         public bool IsVisible { get; private set; }
-        public bool IsHidden => !IsVisible;
 
         /// <summary>True while any live popup is shown.</summary>
         public static bool AnyPopupVisible => Live.Exists(p => p != null && p.IsVisible);

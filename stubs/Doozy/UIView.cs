@@ -11,7 +11,6 @@ namespace Doozy.Engine.UI
         public string ViewCategory;
         public string ViewName;
         public UIViewBehavior ShowBehavior = new UIViewBehavior();
-        public UIViewBehavior HideBehavior = new UIViewBehavior();
         // A view starts visible; Show and Hide switch this flag only (the GameObject stays as it is).
         public bool IsVisible { get; private set; } = true;
         public bool IsHidden => !IsVisible;

@@ -42,10 +42,10 @@ namespace UnityEngine
         public static void PointerDown(Vector3 screenPos, bool overUI = false)
         {
             Input.mousePosition = screenPos;
-            Input.held = pendingDown = true;
+            pendingDown = true;
             Host.overUI = overUI;
         }
-        public static void PointerUp() { Input.held = false; pendingUp = true; }
+        public static void PointerUp() { pendingUp = true; }
 
         /// <summary>Destroys every object at once and resets the engine's static state (scene builders stay registered).</summary>
         public static void Clear()
@@ -54,9 +54,9 @@ namespace UnityEngine
             Engine.objects.Clear(); Engine.behaviours.Clear(); Engine.cameras.Clear(); Engine.colliders.Clear();
             Engine.coroutines.Clear(); Engine.doomed.Clear();
             Engine.loading = null;
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.unscaledTime = Time.deltaTime = 0;
             Time.timeScale = 1; Time.frameCount = 0;
-            Input.held = Input.down = Input.up = pendingDown = pendingUp = overUI = false;
+            Input.down = Input.up = pendingDown = pendingUp = overUI = false;
             Input.mousePosition = Vector3.zero;
             Screen.width = 1080; Screen.height = 1920;
             Shader.globals.Clear();
@@ -71,19 +71,16 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedDeltaTime => Host.Step;
         public static int frameCount { get; internal set; }
         public static float timeScale = 1;
     }
 
     public static class Input
     {
-        internal static bool held, down, up;
+        internal static bool down, up;
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && (held || down);
     }
 
     public class YieldInstruction { }
@@ -402,7 +399,6 @@ namespace UnityEngine
         internal static void Frame()
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = Host.Step;
             Time.unscaledTime += Host.Step;
             Time.deltaTime = Host.Step * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -439,7 +435,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.loading = new AsyncOperation { scene = sceneName };
-        public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
     }
 }
 
@@ -450,6 +445,5 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; } = new EventSystem();
         /// <summary>Whether the press the host sent (Host.PointerDown overUI) is over UI.</summary>
         public bool IsPointerOverGameObject() => Host.overUI;
-        public bool IsPointerOverGameObject(int pointerId) => Host.overUI;
     }
 }

@@ -20,9 +20,7 @@ namespace UnityEngine
         /// <summary>Host switch: true silences all logging (for tests).</summary>
         public static bool Muted;
         public static void Log(object message) { if (!Muted) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (!Muted) Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { if (!Muted) Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) => LogError(e);
     }
 
     public static class Resources
@@ -62,8 +60,6 @@ namespace UnityEngine
         }
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new Fields() };
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-        public static string ToJson(object obj, bool prettyPrint = false) =>
-            JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
     }
 
     public sealed class TextAsset : Object
@@ -86,22 +82,11 @@ namespace UnityEngine
     public class Material : Object
     {
         public Vector2 mainTextureScale = Vector2.one;
-        public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { mainTextureScale = source.mainTextureScale; color = source.color; name = source.name; }
     }
 
     public class Renderer : Component
     {
         public Material sharedMaterial;
-        [SerializeField] Material instance;
-        public bool enabled = true;
-        /// <summary>As in Unity: the first read makes this renderer its own copy of the shared material.</summary>
-        public Material material
-        {
-            get => instance ??= sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial);
-            set => instance = sharedMaterial = value;
-        }
     }
     public class MeshRenderer : Renderer { }
 
@@ -128,16 +113,13 @@ namespace UnityEngine
     /// <summary>A Java object that records the calls made on it.</summary>
     public class AndroidJavaObject
     {
-        public readonly string className;
-        public readonly object[] args;
         public readonly List<(string method, object[] args)> Calls = new List<(string, object[])>();
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; this.args = args; }
+        public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string methodName, params object[] args) => Calls.Add((methodName, args));
     }
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+        public AndroidJavaProxy(string javaInterface) { }
     }
 }
 
@@ -150,8 +132,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => (listeners ??= new List<UnityAction>()).Add(call);
-        public void RemoveListener(UnityAction call) => listeners?.Remove(call);
-        public void RemoveAllListeners() => listeners?.Clear();
         public void Invoke() { if (listeners != null) foreach (var l in listeners.ToArray()) l(); }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public Vector3 extents => size * 0.5f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         public bool IntersectRay(Ray ray, out float distance)
         {
             float near = 0, far = float.PositiveInfinity;
@@ -40,13 +39,11 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
         public Transform transform => collider?.transform;
     }
@@ -77,7 +74,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit>();
             foreach (var c in Engine.colliders.ToArray())
                 if (c && c.enabled && c.gameObject.activeInHierarchy && c.bounds.IntersectRay(ray, out float d) && d <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
+                    hits.Add(new RaycastHit { collider = c, distance = d });
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
@@ -91,7 +88,7 @@ namespace UnityEngine
     /// <summary>A plain perspective camera looking along its transform's forward axis.</summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float fieldOfView = 60, nearClipPlane = 0.3f;
         public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main

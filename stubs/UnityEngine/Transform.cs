@@ -14,7 +14,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get => _parent; set => SetParent(value, true); }
+        public Transform parent { get => _parent; }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -29,9 +29,7 @@ namespace UnityEngine
             set => localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
         public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
+        public Vector3 forward { get => rotation * Vector3.forward; }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -75,7 +73,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public int GetSiblingIndex() => _parent is null ? 0 : _parent.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (_parent is null) return;
