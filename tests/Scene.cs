@@ -6,6 +6,7 @@ using Doozy.Engine.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Random = UnityEngine.Random;
 using Vector3 = UnityEngine.Vector3;
 
 // The game's singletons and the engine stand-in are static, so the tests run one at a time.
@@ -26,6 +27,7 @@ static class Scene
     public static void Fresh()
     {
         Host.Clear();
+        Random.InitState(7);
         Debug.Muted = true;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         SingletonBase<GameConfigManager>.Reset();
