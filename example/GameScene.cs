@@ -76,7 +76,8 @@ public static class GameScene
         StationCounter = Counter(station, station.GetComponent<FacilityCom>(), Queue(new Vector3(8, 0, 6), board), canvas);
         BuildingCounter = Building(1, new Vector3(4, 0, -4), StationCounter.passengerNode, canvas);
         var ticketHall = Building(0, new Vector3(-4, 0, -4), BuildingCounter.passengerNode, canvas);
-        var walkStart = Path(new Vector3(-8, 0, 2), ticketHall.passengerNode);
+        // The walk ends its line where the ticket hall's queue begins, so the queue counts and caps it.
+        var walkStart = Queue(new Vector3(-8, 0, 2), ticketHall.passengerNode);
 
         var parking = Spawner("ParkingSpace", 101, new Vector3(-10, 0, 3), walkStart, passenger);
         parking.spawnInterval = 0.5f;

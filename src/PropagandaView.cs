@@ -90,6 +90,7 @@ public class PropagandaView : MonoBehaviour
 
         if (SingletonBase<GameDataManager>.instance.GetMoney() > _cost)
         {
+            SingletonBase<GameDataManager>.instance.AddMoney(-_cost);
             // The bar runs from the full duration down to zero as timeLeft drops.
             int runTime = SingletonBase<GameConfigManager>.instance.GetPropagandaById(_id).duration;
             timeBarPro.SetMax(runTime);

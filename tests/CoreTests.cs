@@ -73,6 +73,19 @@ public class CoreTests
         Assert.Equal(7, loaded.facilities[1].level_1);
         Assert.Equal(12, loaded.guideStepId);
         Assert.Equal(d.offLineSecond, loaded.offLineSecond);
+
+        // Once tasks 1 to 10 of 12 are claimed, only two are shown, and such a save loads too.
+        foreach (var id in Enumerable.Range(1, 10))
+        {
+            Scene.Data.CompletedTaskById(id);
+        }
+        loaded.guideStepId = -2;
+        Scene.Data.SetMoney(987654);
+        SingletonBase<GameDataManager>.Reset();
+        Assert.Equal(987654, Scene.Money);
+        Assert.Equal(-2, Scene.Data.Domain.guideStepId);
+        Assert.Equal(new[] { 11, 12 }, Scene.Data.Domain.tasks.Select(t => t.id));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

@@ -365,6 +365,7 @@ public class ViewTests
         view.OnShow();
         Assert.True(view.button.Interactable);
         view.StartPropaganda();
+        Assert.Equal(cost, Scene.Money);
         Assert.Equal(300, Scene.Data.Domain.propaganda.timeLeft);
         Assert.False(view.button.gameObject.activeSelf);
         Assert.True(view.runnigText.activeSelf);
@@ -455,6 +456,14 @@ public class ViewTests
         Assert.Equal(10, Scene.Data.GetDiamond());
         Host.RunFrames(1);
         Assert.Equal(names.Skip(2).Take(3), Rows().Select(r => r.nameText.text));
+
+        // Task 6 counts the paid departures at the station (facility 1) alone.
+        Scene.Data.Domain.tasks = new[] { new TaskDomain(6) };
+        int paid = 0;
+        GameScene.StationCounter.passengerNode.agentLeft += a => paid++;
+        Host.RunSeconds(90);
+        Assert.True(paid > 0);
+        Assert.Equal(paid, Scene.Data.GetTaskId(6).value);
     }
 
     [Fact]

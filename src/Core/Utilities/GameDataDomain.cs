@@ -265,12 +265,9 @@ namespace Core.Utilities
 
             if (domain.tasks != null && domain.tasks.Length != 0)
             {
-                // Tasks are copied by position, so the saved array needs at least
-                // Task_Max_Show_Count entries.
-                for (int i = 0; i < PassengerTransportTycoon.Config.Task_Max_Show_Count; i++)
-                {
-                    tasks[i].copyData(domain.tasks[i]);
-                }
+                // Takes the saved array itself, which holds fewer than Task_Max_Show_Count tasks
+                // once few are left.
+                tasks = domain.tasks;
             }
 
             if (domain.currency != null)
