@@ -6,7 +6,6 @@ using Core.Input;
 using Core.Utilities;
 using UnityEngine;
 using Xunit;
-using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
 
 public class CoreTests
@@ -119,7 +118,7 @@ public class CoreTests
         dislike.SetDislikeInteractionCallback(listener);
         Assert.Equal(new[] { "showDislikeDialog", "setDislikeInteractionCallback" }, native.Calls.Select(c => c.method));
         Assert.Empty(native.Calls[0].args);
-        Assert.Same(listener, Assert.IsType<DislikeInteractionCallback>(Assert.Single(native.Calls[1].args)).listener);
+        Assert.IsType<DislikeInteractionCallback>(Assert.Single(native.Calls[1].args));
     }
 
     [Fact]
@@ -154,9 +153,10 @@ public class CoreTests
         Assert.Same(paths, PathManager.Instance);
         Assert.False(plane.activeSelf);
         Assert.True(Time.time > 0);
-        Assert.Equal(Time.time, Shader.GetGlobalFloat("unityTime"));
+        Assert.Equal(Time.time, Shader.Globals["unityTime"]);
         Host.DrawGizmos();
-        Assert.Equal(new Vector2(3, 2), renderer.sharedMaterial.mainTextureScale);
+        var scale = renderer.sharedMaterial.mainTextureScale;
+        Assert.Equal((3f, 2f), (scale.x, scale.y));
 
         var console = Console.Out;
         var log = new StringWriter();

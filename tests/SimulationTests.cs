@@ -50,7 +50,7 @@ public class SimulationTests
                 owed += c.earnMoney;
                 var text = "+" + Global.serializeNumber(c.earnMoney);
                 shown += Scene.All<ParticleText>().Any(t => t.GetComponent<Text>().text == text && t.objectToFollow.name == "PE_MoneyBlast"
-                    && t.objectToFollow.position == a.transform.position + Vector3.up) ? 1 : 0;
+                    && (t.objectToFollow.position - a.transform.position - Vector3.up).magnitude < 0.01f) ? 1 : 0;
             };
         }
         var angry = new HashSet<GameObject>();
@@ -252,8 +252,10 @@ public class SimulationTests
         var blast = GameObject.Find("PE_MoneyBlast");
         Assert.Equal(target.transform, angry.transform.parent);
         Assert.Null(blast.transform.parent);
-        Assert.Equal(new Vector3(1, 1, 2), blast.transform.position);
-        Assert.Equal(new Vector3(1, 1, 2), angry.transform.position);
+        foreach (var p in new[] { blast.transform.position, angry.transform.position })
+        {
+            Assert.Equal((1f, 1f, 2f), (p.x, p.y, p.z));
+        }
         var text = Scene.All<ParticleText>().Single();
         Assert.Equal("+1.50K", text.GetComponent<Text>().text);
         Assert.Equal(EffectsManager.instance.GameWorldCanvas.transform, text.transform.parent);

@@ -45,7 +45,7 @@ public class ViewTests
         return view;
     }
 
-    static LvUpFacilityChildView[] Pages(LvUpFacilityView view) => view.transform.Find("panel").GetComponentsInChildren<LvUpFacilityChildView>();
+    static LvUpFacilityChildView[] Pages(LvUpFacilityView view) => view.transform.Find("panel").gameObject.GetComponentsInChildren<LvUpFacilityChildView>();
 
     static int Level(FacilityDomain d, int idx) => idx == 0 ? d.level_1 : idx == 1 ? d.level_2 : d.level_3;
 
@@ -179,10 +179,10 @@ public class ViewTests
         UIPopupManager.Register("Popup_Info", popup);
         pages[0].ShowInfoPop();
         var shown = Object.FindObjectsOfType<Popup_Info>().Single();
-        var tiers = Enumerable.Range(0, shown.Container.childCount).Select(i => shown.Container.GetChild(i)).ToArray();
+        var texts = shown.Container.gameObject.GetComponentsInChildren<Text>();
         Assert.Equal(Cfg.FacilityConfig[1].name, shown.TitleText.text);
-        Assert.Equal(new[] { "1", "25", "50" }, tiers.Select(t => t.Find("title").GetComponent<Text>().text));
-        Assert.Equal(new[] { "+0%", "+50%", "+100%" }, tiers.Select(t => t.Find("add").Find("add_text").GetComponent<Text>().text));
+        Assert.Equal(new[] { "1", "25", "50" }, texts.Where(t => t.name == "title").Select(t => t.text));
+        Assert.Equal(new[] { "+0%", "+50%", "+100%" }, texts.Where(t => t.name == "add_text").Select(t => t.text));
         Assert.Empty(Host.Errors);
     }
 

@@ -17,11 +17,8 @@ namespace ByteDance.Union
     /// </summary>
     public sealed class DislikeInteractionCallback : AndroidJavaProxy
     {
-        public readonly IDislikeInteractionListener listener;
-
         public DislikeInteractionCallback(IDislikeInteractionListener listener) : base("DislikeInteractionCallback")
         {
-            this.listener = listener;
         }
     }
 }

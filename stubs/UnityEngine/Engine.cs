@@ -59,7 +59,7 @@ namespace UnityEngine
             Input.down = Input.up = pendingDown = pendingUp = overUI = false;
             Input.mousePosition = Vector3.zero;
             Screen.width = 1080; Screen.height = 1920;
-            Shader.globals.Clear();
+            Shader.Globals.Clear();
             Application.targetFrameRate = -1;
             Errors.Clear();
             Doozy.Engine.Message.RemoveAllListeners();
@@ -92,15 +92,13 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal object wait;
+        internal IEnumerator routine;
         internal float until;
         internal int frame;
         internal bool done;
     }
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation = true;
         internal string scene;
@@ -113,7 +111,7 @@ namespace UnityEngine
         internal static readonly List<Camera> cameras = new List<Camera>();
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<(Object obj, float due)> doomed = new List<(Object, float)>();
+        internal static readonly List<(GameObject obj, float due)> doomed = new List<(GameObject, float)>();
         internal static AsyncOperation loading;
         internal static GameObject assets;
         static readonly Dictionary<(Type, string), (MethodInfo m, Action<MonoBehaviour> call)> calls = new Dictionary<(Type, string), (MethodInfo, Action<MonoBehaviour>)>();
@@ -206,27 +204,13 @@ namespace UnityEngine
             if (!act) StopCoroutines(mb);
         }
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(GameObject obj, float t)
         {
             if (obj && !doomed.Exists(d => ReferenceEquals(d.obj, obj))) doomed.Add((obj, Time.time + t));
         }
-        internal static void Kill(Object obj)
+        internal static void Kill(GameObject root)
         {
-            if (!obj) return;
-            if (obj is Component c && !(obj is Transform))
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    if (mb.onEnabled) { mb.onEnabled = false; Send(mb, "OnDisable"); }
-                    StopCoroutines(mb);
-                    if (mb.awoken) Send(mb, "OnDestroy");
-                }
-                Unregister(c);
-                c.go.components.Remove(c);
-                return;
-            }
-            if (!(obj is GameObject) && !(obj is Transform)) { obj.destroyed = true; return; }
-            var root = obj as GameObject ?? ((Transform)obj).go;
+            if (!root) return;
             var all = Subtree(root);
             all.ForEach(g => g.dying = true);
             foreach (var g in all)
@@ -251,24 +235,17 @@ namespace UnityEngine
         }
 
         // ---- Instantiate ----
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static GameObject Clone(GameObject original, Transform parent, Vector3? pos, Quaternion? rot)
         {
-            if (!(original is GameObject) && !(original is Component))
-            {
-                var copy = (Object)MemberwiseCloneOf(original);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-            var srcRoot = original as GameObject ?? ((Component)original).go;
             var map = new Dictionary<Object, Object>();
-            var root = CopyTree(srcRoot, null, map);
+            var root = CopyTree(original, null, map);
             foreach (var kv in map)
                 if (kv.Key is Component sc)
                 {
                     CopyFields(sc, kv.Value, sc.GetType(), map);
                     if (sc is Behaviour b) ((Behaviour)kv.Value)._enabled = b._enabled;
                 }
-            root.name = srcRoot.name + "(Clone)";
+            root.name = original.name + "(Clone)";
             var t = root.transform;
             if (parent != null)
             {
@@ -276,14 +253,14 @@ namespace UnityEngine
                 parent.children.Add(t);
             }
             if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-            else if (parent == null || worldStays) { t.position = srcRoot.transform.position; t.rotation = srcRoot.transform.rotation; }
+            else if (parent == null) { t.position = original.transform.position; t.rotation = original.transform.rotation; }
             foreach (var g in Subtree(root)) { objects.Add(g); g.components.ForEach(Register); }
             Refresh(root);
-            return map[original];
+            return root;
         }
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            var g = new GameObject(true) { name = src.name, active = src.active, tag = src.tag, layer = src.layer };
+            var g = new GameObject(true) { name = src.name, active = src.active, tag = src.tag };
             map[src] = g;
             foreach (var c in src.components)
             {
@@ -295,9 +272,6 @@ namespace UnityEngine
             foreach (var ch in src.transform.children) CopyTree(ch.go, g.transform, map);
             return g;
         }
-        static object MemberwiseCloneOf(object o) =>
-            typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, null);
-
         static readonly object Skip = new object();
         static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map)
         {
@@ -342,7 +316,7 @@ namespace UnityEngine
         {
             var co = new Coroutine { owner = mb, frame = Time.frameCount };
             if (!mb.isActiveAndEnabled) { Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!"); co.done = true; return co; }
-            co.stack.Push(routine);
+            co.routine = routine;
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -354,33 +328,15 @@ namespace UnityEngine
         static void Advance(Coroutine co)
         {
             co.frame = Time.frameCount;
-            while (!co.done)
+            try
             {
-                var top = co.stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Fail(e); co.done = true; break; }
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0) co.done = true;
-                    continue;
-                }
-                var y = top.Current;
-                if (y is IEnumerator inner) { co.stack.Push(inner); continue; }
-                co.wait = y;
-                if (y is WaitForSeconds w) co.until = Time.time + w.seconds;
-                break;
+                if (co.routine.MoveNext()) co.until = co.routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0;
+                else co.done = true;
             }
+            catch (Exception e) { Fail(e); co.done = true; }
             if (co.done) coroutines.Remove(co);
         }
-        static bool Ready(Coroutine co) => co.frame < Time.frameCount && (co.wait switch
-        {
-            WaitForSeconds _ => Time.time >= co.until,
-            AsyncOperation op => op.isDone,
-            Coroutine c => c.done,
-            _ => true,
-        });
+        static bool Ready(Coroutine co) => co.frame < Time.frameCount && Time.time >= co.until;
 
         // ---- scenes ----
         internal static void LoadScene(string name)
@@ -421,7 +377,6 @@ namespace UnityEngine
                 loading = null;
                 LoadScene(op.scene);
                 op.progress = 1;
-                op.isDone = true;
             }
             foreach (var d in doomed.ToArray())
                 if (Time.time >= d.due) { doomed.Remove(d); Kill(d.obj); }

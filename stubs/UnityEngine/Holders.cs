@@ -3,9 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -40,26 +38,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        // Unity's rules: fields only, public or [SerializeField], not [NonSerialized].
-        class Fields : DefaultContractResolver
-        {
-            protected override List<MemberInfo> GetSerializableMembers(Type type)
-            {
-                var list = new List<MemberInfo>();
-                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) list.Add(f);
-                return list;
-            }
-            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
-            {
-                var p = base.CreateProperty(member, ms);
-                p.Readable = p.Writable = true;
-                return p;
-            }
-        }
-        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new Fields() };
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
+        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
     }
 
     public sealed class TextAsset : Object
@@ -74,9 +53,9 @@ namespace UnityEngine
 
     public static class Shader
     {
-        internal static readonly Dictionary<string, float> globals = new Dictionary<string, float>();
-        public static void SetGlobalFloat(string name, float value) => globals[name] = value;
-        public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out var v) ? v : 0;
+        /// <summary>The globals set so far (the host reads them here).</summary>
+        public static readonly Dictionary<string, float> Globals = new Dictionary<string, float>();
+        public static void SetGlobalFloat(string name, float value) => Globals[name] = value;
     }
 
     public class Material : Object

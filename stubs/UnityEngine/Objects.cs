@@ -22,11 +22,11 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, false, position, rotation);
+        public static GameObject Instantiate(GameObject original) => Engine.Clone(original, null, null, null);
+        public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Clone(original, parent, null, null);
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Engine.Clone(original, null, position, rotation);
 
-        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void Destroy(GameObject obj, float t = 0f) => Engine.Destroy(obj, t);
 
         /// <summary>Components of type T on active objects (not inactive ones, as in Unity).</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -45,7 +45,6 @@ namespace UnityEngine
         public override string name { get => go.name; }
         public string tag { get => go.tag; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -72,15 +71,13 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
         [NonSerialized] internal bool active = true, dying;
         public string tag = "Untagged";
-        public int layer;
 
         internal GameObject(bool raw) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             Engine.Attach(this, new Transform());
             Engine.objects.Add(this);
-            foreach (var t in components) AddComponent(t);
         }
 
         public Transform transform => (Transform)components[0];

@@ -74,16 +74,12 @@ namespace Core.Utilities
     }
 
     /// <summary>
-    /// Task kinds (TaskData.taskType): 0 to 4 are filled from game state, FacilityEarn counts paid
-    /// departures at a facility.
+    /// Task kinds (TaskData.taskType): 0 facility level, 3 seats and 4 machines are read from game
+    /// state; 1 passengers, 2 vending collections and FacilityEarn (paid departures at a facility)
+    /// are counted as they happen.
     /// </summary>
     public enum TaskType
     {
-        FacilityLevel = 0,
-        Passengers = 1,
-        Vending = 2,
-        Seats = 3,
-        Machines = 4,
         FacilityEarn = 5
     }
 }
