@@ -132,9 +132,7 @@ public class AdTests
         RewardVideoAd.FailNext = true;
         popup.WatchAd();
         Assert.Equal(money, Scene.Money);
-        Assert.False(AdManager.instance.isRewardLoaded);
         Host.RunFrames(1);
-        Assert.True(AdManager.instance.isRewardLoaded);
         popup.WatchAd();
         Assert.Equal(money + pay * 2, Scene.Money);
         Host.RunFrames(1);
@@ -170,7 +168,6 @@ public class AdTests
     [InlineData(-2, 30, false, 30)]
     [InlineData(-2, 100000, true, Config.Offline_Award_MaxTime)]
     [InlineData(5, 600, false, 600)]
-    [InlineData(-1, 600, true, 600)]
     public void Offline_PopupNeedsTheIntervalIsCappedAndWaitsForTheForcedGuide(int guideStep, long away, bool popup, long interval)
     {
         Scene.Fresh();

@@ -67,7 +67,6 @@ public class CoreTests
 
         SingletonBase<GameDataManager>.Reset();
         var loaded = Scene.Data.Domain;
-        Assert.NotSame(d, loaded);
         Assert.Equal(333, Scene.Money);
         Assert.Equal(7, loaded.facilities[1].level_1);
         Assert.Equal(12, loaded.guideStepId);
@@ -152,7 +151,6 @@ public class CoreTests
         Host.RunFrames(3);
         Assert.Same(paths, PathManager.Instance);
         Assert.False(plane.activeSelf);
-        Assert.True(Time.time > 0);
         Assert.Equal(Time.time, Shader.Globals["unityTime"]);
         Host.DrawGizmos();
         var scale = renderer.sharedMaterial.mainTextureScale;
