@@ -53,7 +53,7 @@ namespace UnityEngine
 
     public static class Shader
     {
-        /// <summary>The globals set so far (the host reads them here).</summary>
+        /// <summary>The globals set so far (Host.Clear empties them).</summary>
         public static readonly Dictionary<string, float> Globals = new Dictionary<string, float>();
         public static void SetGlobalFloat(string name, float value) => Globals[name] = value;
     }
