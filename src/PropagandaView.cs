@@ -62,13 +62,7 @@ public class PropagandaView : MonoBehaviour
     {
         var data = SingletonBase<GameConfigManager>.instance.Config.PropagandaConfig[index];
         _id = data.id;
-        _cost = 0;
-        // Starts at 1 to leave out the park (facility 0) from the income sum; locked facilities earn nothing.
-        for (int i = 1; i < SingletonBase<GameDataManager>.instance.Domain.facilities.Length; i++)
-        {
-            if (!SingletonBase<GameDataManager>.instance.Domain.facilities[i].isLock)
-                _cost += Global.FacilityEarnPerS(SingletonBase<GameDataManager>.instance.Domain.facilities[i].id);
-        }
+        _cost = SingletonBase<GameDataManager>.instance.GetFacilityEarnTotalPerS();
         _cost *= BigInteger.Parse(data.newCost); ;
         titleText.text = data.name;
         addText.text = "<color=#ADEE20>" + data.add * 100 + "%</color> 乘客";
