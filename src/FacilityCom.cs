@@ -349,7 +349,10 @@ public class FacilityCom : BaseCom
 		{
 			for (int i = 0; i < LvModels.Count; i++)
 			{
-				LvModels[i].SetActive(false);
+				if (LvModels[i] != null)
+				{
+					LvModels[i].SetActive(false);
+				}
 			}
 			// All models are turned off first so only one shows. An out-of-range child id or a
 			// null slot falls back to the last model, which must exist.

@@ -123,8 +123,8 @@ public class FacilityLvUpItem : MonoBehaviour
             if (_timer >= _flagTime)
             {
                 _timer = 0;
-                LvUp();
                 _flagTime = Mathf.Lerp(0.1f, _flagTime, 0.5f);
+                LvUp();
             }
         }
     }
@@ -136,6 +136,10 @@ public class FacilityLvUpItem : MonoBehaviour
     {
         _id = id;
         _idx = idx;
+        // A row that stood at a cap for another facility or level starts buyable again; Update
+        // hides the button once more if this one is capped too.
+        button.gameObject.SetActive(true);
+        MaxLvText.SetActive(false);
         var data = SingletonBase<GameDataManager>.instance.GetFacilityById(_id);
         if (idx == 0) 
         {
@@ -282,7 +286,8 @@ public class FacilityLvUpItem : MonoBehaviour
     public void OnPointerUp()
     {
         _isButtonDown = false;
-        // Releasing resets the repeat delay, so the next hold starts slow again.
+        // Releasing resets the repeat delay and its timer, so the next hold starts slow again.
+        _timer = 0;
         _flagTime = 0.5f;
     }
 

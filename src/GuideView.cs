@@ -234,7 +234,8 @@ public class GuideView : MonoBehaviour
             }
         }
 
-        if (_delayTimer != 0) 
+        // A finger still to show runs this too, so a step with no delay shows it at once.
+        if (_delayTimer != 0 || _isFingerWillShow) 
         {
             _delayTimer -= Time.deltaTime;
             if (_delayTimer <= 0) 

@@ -124,6 +124,7 @@ public class LvUpBuildItem : MonoBehaviour, EventListener<QueueEvent>
     public void OnPointerUp()
     {
         _isButtonDown = false;
+        _timer = 0.0f;
         _flagTime = 0.5f;
     }
     public void OnClick()
@@ -168,10 +169,10 @@ public class LvUpBuildItem : MonoBehaviour, EventListener<QueueEvent>
             if(_timer >= _flagTime)
             {
                 _timer = 0.0f;
-                LvUp();
                 // Each repeat moves the delay halfway toward 0.1s: 0.5 → 0.3 → 0.2 → 0.15. It
-                // approaches 0.1 but never goes below it.
+                // approaches 0.1 but never goes below it. A stop inside LvUp resets it to 0.5.
                 _flagTime = Mathf.Lerp(0.1f,_flagTime,0.5f);
+                LvUp();
             }
         }
 

@@ -99,8 +99,8 @@ public class LvUpBuildingView : MonoBehaviour
                 items[i].Init(_id, i);
             }
         }
-        // The new-build item is made once and only re-initialised after that; it is only touched
-        // while the child count is under Config.Building_Machine_Max.
+        // The new-build item is made once and only re-initialised after that while the child
+        // count is under Config.Building_Machine_Max; at the cap it goes.
         if (domain.childrenlevels.Count < Config.Building_Machine_Max)
         {
             if (newBuildItem == null)
@@ -113,6 +113,10 @@ public class LvUpBuildingView : MonoBehaviour
             {
                 newBuildItem.Init(_id);
             }
+        }
+        else if (newBuildItem != null)
+        {
+            Destroy(newBuildItem.gameObject);
         }
     }
 

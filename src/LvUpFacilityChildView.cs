@@ -108,9 +108,10 @@ public class LvUpFacilityChildView : MonoBehaviour
         iconImage.SetNativeSize();
         nameText.text = cur.name;
         desText.text = cur.des;
-        addText.text = "+" + (cur.add * 100) + "%";
+        // The bonus of the next tier, and at the last tier (maxLv -1) a full bar, as Update shows.
+        addText.text = "+" + (SingletonBase<GameDataManager>.instance.GetFacilityNextChildIdById(_id).add * 100) + "%";
         lvPro.SetMin(cur.minLv);
-        lvPro.SetMax(cur.maxLv);
+        lvPro.SetMax(cur.maxLv == -1 ? cur.minLv : cur.maxLv);
         lvPro.SetValue(_data.level_1);
 
         Text tex1title = valueGo1.transform.Find("title").GetComponent<Text>();

@@ -24,6 +24,7 @@ public class LvUpFacilityView : MonoBehaviour
     private void UpdateData()
     {
         FacilityDomain[] facilityDomains = SingletonBase<GameDataManager>.instance.Domain.facilities;
+        int shownId = _facilityIds.Count > 0 ? _facilityIds[_Idx] : 0;
         // Starts at index 1, so the facility at index 0 is never paged.
         for (int i = 1; i < facilityDomains.Length; i++)
         {
@@ -35,8 +36,9 @@ public class LvUpFacilityView : MonoBehaviour
             }
         }
         _facilityIds.Sort();
-        // The index is reset to the first page on each refresh, whichever page was showing before.
-        _Idx =  0;
+        // The index follows the page that was showing, which new ids may have moved; the first page
+        // when none was.
+        _Idx = Mathf.Max(0, _facilityIds.IndexOf(shownId));
         foreach (int id in _facilityIds)
         {
             if (!_facilityChildrenDic.ContainsKey(id))
@@ -79,8 +81,8 @@ public class LvUpFacilityView : MonoBehaviour
         }
         else
         {
-            // With no BaseCom on the sender this shows id 0, which needs a child view keyed 0.
-            ShowPageById(0);
+            // With no BaseCom on the sender this shows the first page.
+            ShowPageById(_facilityIds[0]);
         }
     }
     #endregion

@@ -23,8 +23,8 @@ public class OfficeCom : BaseCom
 
 
 	/// <summary>
-	/// Any OfficeCom that is the first BaseCom under the tap opens the facility screen, whatever
-	/// its ConfigID. The event carries this object.
+	/// The office that is the first BaseCom under the tap opens the facility screen. The event
+	/// carries this object.
 	/// </summary>
 	public void OnTapped(PointerActionInfo pointer)
 	{
@@ -40,7 +40,7 @@ public class OfficeCom : BaseCom
 		{
 			if (hitAll[i].collider.gameObject.GetComponent<BaseCom>())
 			{
-				if (hitAll[i].collider.gameObject.GetComponent<OfficeCom>())
+				if (hitAll[i].collider.gameObject.GetComponent<OfficeCom>() == this)
 				{
 					print("点击了：：" + this.name);
 					GameEventMessage.SendEvent("GoTo Facility", this.gameObject);

@@ -38,8 +38,7 @@ public class PropagandaView : MonoBehaviour
         timeBarPro.SetValue(0);
         button.SetLabelText(Global.serializeNumber(_cost).ToString());
 
-        // This check allows equal money, but StartPropaganda needs strictly more, so an enabled
-        // button can still fail to start.
+        // Equal money is enough, here and in StartPropaganda.
         if (SingletonBase<GameDataManager>.instance.GetMoney() >= _cost)
         {
             button.EnableButton();
@@ -49,9 +48,11 @@ public class PropagandaView : MonoBehaviour
             button.DisableButton();
         }
 
-        // A campaign already running from the save hides the buy button at start.
+        // A campaign already running from the save hides the buy button at start, and its bar
+        // counts down from its full duration.
         if (SingletonBase<GameDataManager>.instance.Domain.propaganda.timeLeft > 0)
         {
+            timeBarPro.SetMax(SingletonBase<GameConfigManager>.instance.GetPropagandaById(SingletonBase<GameDataManager>.instance.Domain.propaganda.id).duration);
             button.gameObject.SetActive(false);
             runnigText.SetActive(true);
         }
@@ -82,7 +83,7 @@ public class PropagandaView : MonoBehaviour
     {
 
 
-        if (SingletonBase<GameDataManager>.instance.GetMoney() > _cost)
+        if (SingletonBase<GameDataManager>.instance.GetMoney() >= _cost)
         {
             SingletonBase<GameDataManager>.instance.AddMoney(-_cost);
             // The bar runs from the full duration down to zero as timeLeft drops.

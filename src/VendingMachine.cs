@@ -57,8 +57,8 @@ public class VendingMachine : MonoBehaviour
 
 		for (int i = 0; i < hitAll.Length; i++)
 		{
-			// Any VendingMachine under the ray pays this instance, not only the one hit.
-			if (hitAll[i].collider.gameObject.GetComponent<VendingMachine>())
+			// Only this machine under the ray pays.
+			if (hitAll[i].collider.gameObject.GetComponent<VendingMachine>() == this)
 			{
 				print("点击了：：" + this.name);
 				GetAward();

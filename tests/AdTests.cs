@@ -423,12 +423,20 @@ public class AdTests
         Scene.Game();
         Quiet();
         Domain.tasks[0] = new TaskDomain(5);
-        var go = Scene.Asleep("VendingMachine");
-        go.transform.position = new Vector3(0, 0, -6);
-        go.AddComponent<Collider>().size = new Vector3(2, 2, 2);
-        var machine = go.AddComponent<VendingMachine>();
-        machine.GetEffect = Scene.Child(go, "Effect");
-        go.SetActive(true);
+        VendingMachine Machine(float x)
+        {
+            var go = Scene.Asleep("VendingMachine");
+            go.transform.position = new Vector3(x, 0, -6);
+            go.AddComponent<Collider>().size = new Vector3(2, 2, 2);
+            var m = go.AddComponent<VendingMachine>();
+            m.GetEffect = Scene.Child(go, "Effect");
+            go.SetActive(true);
+            return m;
+        }
+        var machine = Machine(0);
+        var go = machine.gameObject;
+        // A second machine, ready too, pays only when it is tapped itself.
+        var other = Machine(6);
 
         Host.RunSeconds(Config.Vending_Interval - 2);
         Assert.False(machine.GetEffect.activeSelf);
@@ -440,6 +448,7 @@ public class AdTests
 
         Scene.Tap(go.transform.position);
         Assert.True(Between(Scene.Money - money, 120, 179));
+        Assert.True(other.GetEffect.activeSelf);
         Assert.Equal(1, Domain.tasks.Single(t => t.id == 5).value);
         Assert.Contains(Scene.All<Transform>(), t => t.name == "PE_MoneyBlast");
         Assert.False(machine.GetEffect.activeSelf);
@@ -478,9 +487,13 @@ public class AdTests
         Assert.NotNull(GameObject.Find("Arrow_11"));
         GameObject source = null;
         Message.AddListener<GameEventMessage>("GoTo LvUpFacility", m => source = m.Source);
+        config.GetGuideDataById(12).delayTime = 0;
         view.OnClick();
         Assert.Equal(GameObject.Find("Facility_1"), source);
         Assert.Equal(12, Domain.guideStepId);
+        // A finger step with no delay shows its finger at once.
+        Host.RunFrames(1);
+        Assert.True(view.Finger.transform.Find("Image").GetComponent<UIView>().IsVisible);
         Assert.Empty(Host.Errors);
 
         Scene.Game(-1);

@@ -83,6 +83,13 @@ public class CoreTests
         Assert.Equal(987654, Scene.Money);
         Assert.Equal(-2, Scene.Data.Domain.guideStepId);
         Assert.Equal(new[] { 11, 12 }, Scene.Data.Domain.tasks.Select(t => t.id));
+
+        // A save made before a building was added to the config loads, the new one at its default.
+        Scene.Data.Domain.buildDomains[0].childrenlevels[0] = 9;
+        Scene.Data.Domain.buildDomains = Scene.Data.Domain.buildDomains.Take(2).ToArray();
+        Scene.Data.SaveData();
+        SingletonBase<GameDataManager>.Reset();
+        Assert.Equal(new[] { 9, 1, 1 }, Scene.Data.Domain.buildDomains.Select(b => b.childrenlevels[0]));
         Assert.Empty(Host.Errors);
     }
 

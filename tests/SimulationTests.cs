@@ -178,6 +178,11 @@ public class SimulationTests
         office.transform.position = new Vector3(0, 0, -12);
         office.AddComponent<Collider>().size = new Vector3(4, 4, 4);
         office.AddComponent<OfficeCom>();
+        // A second office, which a tap on the first leaves alone.
+        var office2 = new GameObject("Office2");
+        office2.transform.position = new Vector3(12, 0, -12);
+        office2.AddComponent<Collider>().size = new Vector3(4, 4, 4);
+        office2.AddComponent<OfficeCom>();
         var menu = new GameObject("MainMenu");
         var menuView = menu.AddComponent<UIView>();
         menu.AddComponent<MainMenuView>();

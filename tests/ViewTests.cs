@@ -123,8 +123,12 @@ public class ViewTests
         Host.RunFrames(1);
         var data = Scene.Data.GetFacilityById(1);
         var money = Scene.Money;
+        // A model list with an empty slot still shows the current tier's model.
+        var models = new List<GameObject> { new GameObject("tier0"), null, new GameObject("tier2") };
+        opened.GetComponent<FacilityCom>().LvModels = models;
         foreach (var item in page.lvUpItems)
             item.button.ExecuteClick();
+        Assert.Equal((true, false), (models[0].activeSelf, models[2].activeSelf));
         Assert.Equal(money - 200 - 10000 - 10000, Scene.Money);
         Assert.Equal((2, 2, 2), (data.level_1, data.level_2, data.level_3));
         Assert.Equal(new BigInteger(110), GameScene.StationCounter.earnMoney);
@@ -168,6 +172,13 @@ public class ViewTests
         Assert.Equal(new[] { true, false }, Shown());
         view.prePage();
         Assert.Equal(new[] { false, true }, Shown());
+        // A tap on the station from the second page shows its page alone; a go-to from an object
+        // that is no facility shows the first page.
+        Scene.Tap(station);
+        Assert.Equal(new[] { true, false }, Shown());
+        view.nextPage();
+        GameEventMessage.SendEvent("GoTo LvUpFacility", new GameObject("Menu"));
+        Assert.Equal(new[] { true, false }, Shown());
 
         var popup = Host.Prefab("Popup_Info");
         popup.AddComponent<UIPopup>();
@@ -340,6 +351,12 @@ public class ViewTests
         Host.RunFrames(1);
         Assert.Equal(6, levels.Count);
         Assert.Equal(6, Items().Length);
+        Assert.Null(view.scrollContent.GetComponentInChildren<NewBuildItem>());
+        // Going from a building below the cap to one at it takes the build item away.
+        GameEventMessage.SendEvent("GoTo LvUpBuilding", GameObject.Find("Building_1"));
+        Assert.NotNull(view.scrollContent.GetComponentInChildren<NewBuildItem>());
+        GameEventMessage.SendEvent("GoTo LvUpBuilding", GameObject.Find("Building_0"));
+        Host.RunFrames(1);
         Assert.Null(view.scrollContent.GetComponentInChildren<NewBuildItem>());
         Assert.Empty(Host.Errors);
     }

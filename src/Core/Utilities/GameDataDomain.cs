@@ -225,9 +225,9 @@ namespace Core.Utilities
 
             if (domain.buildDomains != null && domain.buildDomains.Length != 0)
             {
-                // Buildings are copied by position, not id, so the saved array must be at least as
-                // long as the building config.
-                for (int i = 0; i < GameConfigManager.instance.Config.BuidingConfig.Length; i++)
+                // Buildings are copied by position, not id; entries past a shorter saved array keep
+                // their defaults.
+                for (int i = 0; i < GameConfigManager.instance.Config.BuidingConfig.Length && i < domain.buildDomains.Length; i++)
                 {
                     buildDomains[i].copyData(domain.buildDomains[i]);
                 }
