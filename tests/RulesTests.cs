@@ -99,7 +99,7 @@ public class RulesTests
     [Fact]
     public void TimeFormats_ShowHoursMinutesSeconds()
     {
-        Assert.Equal(new[] { "", "1小时1分钟1秒", "1小时" }, new long[] { 0, 3661, 90000 }.Select(Global.TimeFormat));
+        Assert.Equal(new[] { "", "1小时1分钟1秒", "25小时" }, new long[] { 0, 3661, 90000 }.Select(Global.TimeFormat));
         Assert.Equal(new[] { "00:00", "00:05", "02:05", "01:02:05" }, new long[] { 0, 5, 125, 3725 }.Select(Global.TimeFormatNoWord));
         Assert.Equal("<color=#f00>1</color>分钟<color=#f00>1</color>秒", Global.TimeFormatColor(61, "#f00"));
         Assert.Equal("<color=#f00>2</color>小时<color=#f00>30</color>秒", Global.TimeFormatColor(7230, "#f00"));

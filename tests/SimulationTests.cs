@@ -437,5 +437,26 @@ public class SimulationTests
         Assert.All(again, x => Assert.False(x.isShowedExpression));
         Assert.All(again, x => Assert.NotEqual(end, x.currentNode));
         Assert.Empty(Host.Errors);
+
+        // An agent that stopped past the node still leads the one that came after it, which
+        // waits behind it and leaves after it.
+        Fresh();
+        q = N(0, 8, true);
+        gate = Sel<FixedNodeSelector>(q, N(0, 14));
+        gate.enabled = false;
+        a = N(0, 0, true);
+        Sel<FixedNodeSelector>(a, q);
+        Spawner(a, 1, 1).Prefabs[0].GetComponent<Agent>().speed = 55;
+        Host.RunSeconds(0.5f);
+        Spawner(a, 1, 1);
+        Host.RunSeconds(3);
+        agents = Scene.All<Agent>().OrderBy(x => x.transform.position.z).ToArray();
+        Assert.True(agents[1].transform.position.z > 8.5f);
+        Node.AgentBase left = null;
+        q.agentLeft += x => { left ??= x; gate.enabled = false; };
+        gate.enabled = true;
+        Host.RunFrames(2);
+        Assert.Equal(agents[1], left);
+        Assert.Empty(Host.Errors);
     }
 }

@@ -369,12 +369,11 @@ namespace PassengerTransportTycoon
         public static string TimeFormat(long second)
         {
             string value = "";
-            // Convert.ToInt32 throws on values beyond int range; TimeSpan.Hours wraps at 24, so
-            // whole days are dropped.
+            // Convert.ToInt32 throws on values beyond int range; whole days count as 24 hours each.
             TimeSpan t = new TimeSpan(0, 0, Convert.ToInt32(second));
-            if (t.Hours > 0)
+            if (t.TotalHours >= 1)
             {
-                value = t.Hours + "小时";
+                value = (int) t.TotalHours + "小时";
             }
 
             if (t.Minutes > 0)
@@ -396,10 +395,10 @@ namespace PassengerTransportTycoon
             string value = "";
             TimeSpan t = new TimeSpan(0, 0, Convert.ToInt32(second));
 
-            // With hours shows HH:MM:SS, otherwise MM:SS, and zero yields 00:00.
-            if (t.Hours > 0)
+            // With hours (days counted in them) shows HH:MM:SS, otherwise MM:SS, and zero yields 00:00.
+            if (t.TotalHours >= 1)
             {
-                value = string.Format("{0:D2}", t.Hours) + ":";
+                value = string.Format("{0:D2}", (int) t.TotalHours) + ":";
                 value = value + string.Format("{0:D2}", t.Minutes) + ":";
                 value = value + string.Format("{0:D2}", t.Seconds);
             }
@@ -427,9 +426,9 @@ namespace PassengerTransportTycoon
             string value = "";
             TimeSpan t = new TimeSpan(0, 0, Convert.ToInt32(second));
             string colorTagStart = "<color=" + colorHex + ">";
-            if (t.Hours > 0)
+            if (t.TotalHours >= 1)
             {
-                value = colorTagStart + t.Hours + "</color>" + "小时";
+                value = colorTagStart + (int) t.TotalHours + "</color>" + "小时";
             }
 
             if (t.Minutes > 0)

@@ -177,8 +177,8 @@ namespace PassengerTransportTycoon.Nodes
             protected bool m_handledDestinationReached;
 
             /// <summary>
-            /// Distance still to cover along the line from m_InitPosition to currentNode. This is
-            /// the queue's sort key.
+            /// Distance still to cover along the line from m_InitPosition to currentNode, negative
+            /// once the node is passed. This is the queue's sort key.
             /// </summary>
             public float distanceToCurrentNode { get; protected set; }
             public bool isShowedExpression { get; set; }
@@ -249,7 +249,7 @@ namespace PassengerTransportTycoon.Nodes
                     Vector3.Cross(lineVector, Vector3.up).normalized).magnitude;
                 var distanceToDestination = lineLenght - fromLineLenght;
 
-                distanceToCurrentNode = Mathf.Abs(distanceToDestination);
+                distanceToCurrentNode = distanceToDestination;
                 var indexInTargeteds = currentNode.m_CurrentTargetedAgents.IndexOf(this);
                 // Holds the agent while it touches the agent just ahead of it in the queue.
                 if (indexInTargeteds > 0 && ShouldWait(currentNode.m_CurrentTargetedAgents[indexInTargeteds - 1]))

@@ -214,6 +214,23 @@ namespace PassengerTransportTycoon.Objects
             }
         }
 
+        /// <summary>
+        /// Leaves the nodes' events, so nodes that outlive the counter stop calling it.
+        /// </summary>
+        void OnDestroy()
+        {
+            if (passengerNode)
+            {
+                passengerNode.agentReached -= onAgentReached;
+                passengerNode.agentLeft -= onAgentLeft;
+            }
+            if (transportNode)
+            {
+                transportNode.agentReached -= onAgentAtTransportNodeReached;
+                transportNode.agentLeft -= onAgentAtTransportNodeLeft;
+            }
+        }
+
         private void OnTriggerEnter(Collider other)
         {
         }

@@ -49,9 +49,8 @@ namespace PassengerTransportTycoon.Objects {
             }
             if (_modelDic.ContainsKey (_curId)) {
                 _modelDic[_curId].gameObject.SetActive (false);
-                // Draws a new skin on every enable. The upper bound is exclusive, so ids run
-                // 0..Passenger_Skin_Total - 1.
-                _curId = Random.Range (0, Config.Passenger_Skin_Total);
+                // Draws a new skin on every enable, from the ids that have a child.
+                _curId = new List<int> (_modelDic.Keys)[Random.Range (0, _modelDic.Count)];
                 _modelDic[_curId].gameObject.SetActive (true);
                 _modelDic[_curId].SetSiblingIndex (0);
                 // Skin 10 needs the second controller and avatar. Rebind runs after the swap so

@@ -17,7 +17,7 @@ namespace PassengerTransportTycoon.Objects {
         bool _isInit;
         /// <summary>
         /// A non-car maps its models by the facility's child ids. A car maps them by index, from 0
-        /// to Car_Skin_Total - 1.
+        /// to Car_Skin_Total - 1, and draws its skin from the indexes it has.
         /// </summary>
         private void Start () {
             _agent = GetComponent<TransportAgent> ();
@@ -55,7 +55,7 @@ namespace PassengerTransportTycoon.Objects {
                 // OnEnable runs before Start while _isInit is still false, so the first CarCount
                 // increment for a car happens here.
                 if (_modelDic.ContainsKey (curId)) {
-                    curId = Random.Range (0, _modelDic.Count);
+                    curId = new List<int> (_modelDic.Keys)[Random.Range (0, _modelDic.Count)];
                     GameManager.instance.CarCount++;
                     _modelDic[curId].gameObject.SetActive (true);
                 }
@@ -107,12 +107,16 @@ namespace PassengerTransportTycoon.Objects {
                     }
                 }
                 // Swaps the model when the facility's current child changes while the transport is
-                // live.
-                if (curId != GameDataManager.instance.GetFacilityCurrentChildIdById (ParentId).id && _modelDic.ContainsKey (curId)) {
-                    _modelDic[curId].gameObject.SetActive (false);
+                // live; an id with no model is skipped, as in Start.
+                if (curId != GameDataManager.instance.GetFacilityCurrentChildIdById (ParentId).id) {
+                    if (_modelDic.ContainsKey (curId)) {
+                        _modelDic[curId].gameObject.SetActive (false);
+                    }
                     //切换到当前模型
                     curId = GameDataManager.instance.GetFacilityCurrentChildIdById (ParentId).id;
-                    _modelDic[curId].gameObject.SetActive (true);
+                    if (_modelDic.ContainsKey (curId)) {
+                        _modelDic[curId].gameObject.SetActive (true);
+                    }
                 }
             }
         }
@@ -129,7 +133,7 @@ namespace PassengerTransportTycoon.Objects {
             // Each reuse of an initialized car draws a fresh skin and counts it again.
             if (isCar && _isInit && GameManager.instance) {
                 _modelDic[curId].gameObject.SetActive (false);
-                curId = Random.Range (0, _modelDic.Count);
+                curId = new List<int> (_modelDic.Keys)[Random.Range (0, _modelDic.Count)];
                 _modelDic[curId].gameObject.SetActive (true);
                 GameManager.instance.CarCount++;
             }
