@@ -8,9 +8,9 @@ public class ExpressionManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        foreach (Node testNode in angryNodesList)
+        foreach (Node angryNode in angryNodesList)
         {
-            testNode.agentReached += onAgentReached;
+            angryNode.agentReached += onAgentReached;
         }
     }
 

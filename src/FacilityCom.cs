@@ -53,7 +53,7 @@ public class FacilityCom : BaseCom
 		RaycastHit[] hitAll;
 		hitAll = Physics.RaycastAll(Camera.main.ScreenPointToRay(pointer.currentPosition));
 
-		GameObject tempG = null;
+		GameObject hitObject = null;
 		for (int i = 0; i < hitAll.Length; i++)
 		{
 			if(hitAll[i].transform.name.StartsWith("Car_vip"))
@@ -66,16 +66,16 @@ public class FacilityCom : BaseCom
 			}
 			if (hitAll[i].collider.gameObject.GetComponent<BaseCom>())
 			{
-				tempG = hitAll[i].collider.gameObject;
+				hitObject = hitAll[i].collider.gameObject;
 				break;
 			}
 		}
 
-		if (tempG)
+		if (hitObject)
 		{
-			if (tempG.GetComponent<FacilityCom>() && tempG.GetComponent<FacilityCom>().getID() == this.ConfigID && _isBuilded)
+			if (hitObject.GetComponent<FacilityCom>() && hitObject.GetComponent<FacilityCom>().getID() == this.ConfigID && _isBuilded)
 			{
-				print("点击了：：" + tempG.name);
+				print("点击了：：" + hitObject.name);
 				if(ConfigID == 0)
 				{
 					GameEventMessage.SendEvent("GoTo Park", this.gameObject);

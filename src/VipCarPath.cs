@@ -129,20 +129,20 @@ public class VipCarPath : MonoBehaviour
             // 点击到VIP车，就弹出提示状态框
             if (hit.transform.name.StartsWith("Car_vip"))
             {
-                var curGo = UIPopupManager.ShowPopup("Popup_Vip", true, false, "MasterCanvas").GetComponent<Popup_Vip>();
+                var vip = UIPopupManager.ShowPopup("Popup_Vip", true, false, "MasterCanvas").GetComponent<Popup_Vip>();
                 if (_isUpscale)
                 {
                     _lowTimes = 0;
                     // The int Range excludes its maximum, so the high reward uses 600 to 719 and
                     // the low reward uses 240 to 359.
-                    curGo.Init(VipType.Car, Global.GetOfflineMoney(Random.Range(600,720)));
+                    vip.Init(VipType.Car, Global.GetOfflineMoney(Random.Range(600,720)));
                 }
                 else
                 {
                     // _lowTimes counts low popups shown, not cars spawned. At 3, the next spawn is
                     // forced high.
                     _lowTimes++;
-                    curGo.Init(VipType.Car, Global.GetOfflineMoney(Random.Range(240,360)));
+                    vip.Init(VipType.Car, Global.GetOfflineMoney(Random.Range(240,360)));
                 }
             }
         }

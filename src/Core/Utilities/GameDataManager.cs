@@ -644,11 +644,11 @@ namespace Core.Utilities
                 // the value is taken from live state each time.
                 if (server.targetType == 0)
                 {
-                    FacilityDomain temp = SingletonBase<GameDataManager>.instance.GetFacilityById(server.targetId);
+                    FacilityDomain facility = SingletonBase<GameDataManager>.instance.GetFacilityById(server.targetId);
 
                     if (server.taskType == 0)
                     {
-                        task.value = temp.level_1;
+                        task.value = facility.level_1;
                     }
                     else if (server.taskType == 3)
                     {
@@ -656,10 +656,10 @@ namespace Core.Utilities
                     }
                 }else if (server.targetType == 1)
                 {
-                    BuildDomain temp = SingletonBase<GameDataManager>.instance.GetBuildingDomainById(server.targetId);
+                    BuildDomain building = SingletonBase<GameDataManager>.instance.GetBuildingDomainById(server.targetId);
                     if (server.taskType == 4)
                     {
-                        task.value = temp.childrenlevels.Count;
+                        task.value = building.childrenlevels.Count;
                     }
                 }
 

@@ -48,16 +48,16 @@ namespace Core.Utilities
             cameraState = CameraState.Stop;
             LookAtDic = new Dictionary<int, GameObject>();
             // All arrows start hidden, and only the current step's arrow is shown.
-            foreach (var VARIABLE in CameraPanTo)
+            foreach (var panTo in CameraPanTo)
             {
-                VARIABLE.go.SetActive(false);
-                LookAtDic.Add(VARIABLE.id,VARIABLE.go);
+                panTo.go.SetActive(false);
+                LookAtDic.Add(panTo.id,panTo.go);
             }
 
             FingerGoDic = new Dictionary<int, GameObject>();
-            foreach (var varia in FingerToGo)
+            foreach (var fingerTo in FingerToGo)
             {
-                FingerGoDic.Add(varia.id,varia.go);
+                FingerGoDic.Add(fingerTo.id,fingerTo.go);
             }
 
             NormalLookAtDic = new Dictionary<int, GameObject>();
@@ -84,9 +84,9 @@ namespace Core.Utilities
                     }
                     else
                     {
-                        foreach (var VARIABLE in CameraPanTo)
+                        foreach (var panTo in CameraPanTo)
                         {
-                            VARIABLE.go.SetActive(false);
+                            panTo.go.SetActive(false);
                         }
                         
                         return;
@@ -171,9 +171,9 @@ namespace Core.Utilities
         //隐藏所有箭头
         public void HideSanJ()
         {
-            foreach ( var varable in CameraPanTo)
+            foreach ( var panTo in CameraPanTo)
             {
-                varable.go.SetActive(false);
+                panTo.go.SetActive(false);
                 
                 
             }

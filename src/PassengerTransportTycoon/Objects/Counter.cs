@@ -107,10 +107,10 @@ namespace PassengerTransportTycoon.Objects
                 SingletonBase<GameDataManager>.instance.AddMoney(earnMoney);
                 if(baseCom!=null)
                 {
-                    FacilityCom coordinate = baseCom.gameObject.GetComponent<FacilityCom>();
-                    if (coordinate != null)
+                    FacilityCom facilityCom = baseCom.gameObject.GetComponent<FacilityCom>();
+                    if (facilityCom != null)
                     {
-                        SingletonBase<GameDataManager>.instance.UpdateTaskValue(0, coordinate.ConfigID, (int)TaskType.FacilityEarn, 1);
+                        SingletonBase<GameDataManager>.instance.UpdateTaskValue(0, facilityCom.ConfigID, (int)TaskType.FacilityEarn, 1);
                     }
                 }
 
