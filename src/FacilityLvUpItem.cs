@@ -145,19 +145,19 @@ public class FacilityLvUpItem : MonoBehaviour
         {
             _level = data.level_1;
             _cost = Global.FacilityLvUpCost(id);
-            button.SetLabelText(Global.serializeNumber(_cost).ToString());
+            button.SetLabelText(Global.serializeNumber(_cost));
         }
         else if (idx == 1)
         {
             _level = data.level_2;
             _cost = Global.FacilitySeatUpCost(id);
-            button.SetLabelText(Global.serializeNumber(_cost).ToString());
+            button.SetLabelText(Global.serializeNumber(_cost));
         }
         else if (idx == 2)
         {
             _level = data.level_3;
             _cost = Global.FacilityQueueUpCost(id);
-            button.SetLabelText(Global.serializeNumber(_cost).ToString());
+            button.SetLabelText(Global.serializeNumber(_cost));
         }
 
         if (Global.isStation(id))
@@ -258,17 +258,17 @@ public class FacilityLvUpItem : MonoBehaviour
             if (_idx == 0)
             {
                 _cost = Global.FacilityLvUpCost(_id);
-                button.SetLabelText(Global.serializeNumber(_cost).ToString());
+                button.SetLabelText(Global.serializeNumber(_cost));
             }
             else if (_idx == 1)
             {
                 _cost = Global.FacilitySeatUpCost(_id);
-                button.SetLabelText(Global.serializeNumber(_cost).ToString());
+                button.SetLabelText(Global.serializeNumber(_cost));
             }
             else if (_idx == 2)
             {
                 _cost = Global.FacilityQueueUpCost(_id);
-                button.SetLabelText(Global.serializeNumber(_cost).ToString());
+                button.SetLabelText(Global.serializeNumber(_cost));
             }
         }
         else 

@@ -75,7 +75,7 @@ public class MainMenuView : MonoBehaviour
                 _isTiming = false;
                 // Random.Range(0, 2) on ints gives 0 or 1, so Bus and CashSpeed each have half the
                 // chance.
-                _curVipType = (VipType)(Random.Range(0, 2) == 0 ? VipType.Bus : VipType.CashSpeed);
+                _curVipType = Random.Range(0, 2) == 0 ? VipType.Bus : VipType.CashSpeed;
                 if(_curVipType== VipType.Bus)
                 {
                     AdGroup.transform.Find("Button - Ad").Find("Bus").gameObject.SetActive(true);

@@ -61,17 +61,17 @@ public class ParkLvUpItem : MonoBehaviour
         if (_idx == 0)
         {
             _cost = Global.ParkCountUpCost();
-            button.SetLabelText(Global.serializeNumber(_cost).ToString());
+            button.SetLabelText(Global.serializeNumber(_cost));
         }
         else if (_idx == 1)
         {
             _cost = Global.ParkCarUpCost();
-            button.SetLabelText(Global.serializeNumber(_cost).ToString());
+            button.SetLabelText(Global.serializeNumber(_cost));
         }
         else if (_idx == 2)
         {
             _cost = Global.ParkPersonUpCost();
-            button.SetLabelText(Global.serializeNumber(_cost).ToString());
+            button.SetLabelText(Global.serializeNumber(_cost));
         }
     }
     internal void OnShow(int idx)

@@ -36,7 +36,7 @@ public class PropagandaView : MonoBehaviour
         durationText.text = Global.TimeFormatColor(data.duration, "#67BE18");
         timeBarPro.SetMax(0);
         timeBarPro.SetValue(0);
-        button.SetLabelText(Global.serializeNumber(_cost).ToString());
+        button.SetLabelText(Global.serializeNumber(_cost));
 
         // Equal money is enough, here and in StartPropaganda.
         if (SingletonBase<GameDataManager>.instance.GetMoney() >= _cost)
@@ -68,7 +68,7 @@ public class PropagandaView : MonoBehaviour
         titleText.text = data.name;
         addText.text = "<color=#ADEE20>" + data.add * 100 + "%</color> 乘客";
         durationText.text = Global.TimeFormatColor(data.duration, "#ADEE20");
-        button.SetLabelText(Global.serializeNumber(_cost).ToString());
+        button.SetLabelText(Global.serializeNumber(_cost));
         if (SingletonBase<GameDataManager>.instance.GetMoney() >= _cost)
         {
             button.EnableButton();

@@ -56,7 +56,7 @@ public class TaskItem : MonoBehaviour
 
 		nameText.text = taskData.name;
 		desText.text = taskData.des;
-		awardText.text = PassengerTransportTycoon.Global.serializeNumber((System.Numerics.BigInteger)taskData.awardNum);
+		awardText.text = PassengerTransportTycoon.Global.serializeNumber(taskData.awardNum);
 		valuePro.SetMax(taskData.taskValue);
 		valuePro.SetValue(taskDomain.value);
 

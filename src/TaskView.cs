@@ -24,7 +24,7 @@ public class TaskView : MonoBehaviour, EventListener<TaskEvent>
     {
 		// Task progress is recomputed only while the view is visible, or when there is no UIView
 		// component.
-		if ((bool)GetComponent<Doozy.Engine.UI.UIView>() && GetComponent<Doozy.Engine.UI.UIView>().IsHidden)
+		if (GetComponent<Doozy.Engine.UI.UIView>() && GetComponent<Doozy.Engine.UI.UIView>().IsHidden)
 		{
 			return;
 		}

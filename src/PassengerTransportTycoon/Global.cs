@@ -60,7 +60,7 @@ namespace PassengerTransportTycoon
         {
             // Capacity level is recovered from ParkCout, which is always a multiple of five, so
             // the division is exact.
-            int lv = (int) (ParkCout() / 5);
+            int lv = ParkCout() / 5;
             // At level 1 the exponent is -1, giving 500 / 1.95 * 100, about 25641, which rounds up
             // to 26000.
             double value = 500 * Math.Pow(1.95, Math.Pow(1.026, lv - 1) * Math.Pow(lv - 1, 0.92) - 1) * 100;
@@ -328,7 +328,7 @@ namespace PassengerTransportTycoon
         public static BigInteger BuildingPrice(int id)
         {
             var buildingDomain = SingletonBase<GameDataManager>.instance.GetBuildingDomainById(id);
-            int buildingTypeMath = (int) buildingDomain.childrenlevels.Count;
+            int buildingTypeMath = buildingDomain.childrenlevels.Count;
             int buildingLvMath = 0;
             foreach (int value in buildingDomain.childrenlevels)
             {
