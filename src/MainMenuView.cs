@@ -79,11 +79,11 @@ public class MainMenuView : MonoBehaviour
                 if(_curVipType== VipType.Bus)
                 {
                     AdGroup.transform.Find("Button - Ad").Find("Bus").gameObject.SetActive(true);
-                    AdGroup.transform.Find("Button - Ad").Find("CashSpeed").gameObject.SetActive(false); ;
+                    AdGroup.transform.Find("Button - Ad").Find("CashSpeed").gameObject.SetActive(false);
                 }
                 else
                 {
-                    AdGroup.transform.Find("Button - Ad").Find("Bus").gameObject.SetActive(false); ;
+                    AdGroup.transform.Find("Button - Ad").Find("Bus").gameObject.SetActive(false);
                     AdGroup.transform.Find("Button - Ad").Find("CashSpeed").gameObject.SetActive(true);
                 }
                 Debug.Log("show!!!!!!!!!!!!!AdGroup :" + _curVipType);

@@ -30,7 +30,7 @@ public class PropagandaView : MonoBehaviour
         _cost = SingletonBase<GameDataManager>.instance.GetFacilityEarnTotalPerS();
         // Cost is income per second times the config multiplier; e.g. 200 per second with newCost
         // "30" gives 6000.
-        _cost *= BigInteger.Parse(data.newCost); ;
+        _cost *= BigInteger.Parse(data.newCost);
         titleText.text = data.name;
         addText.text = "<color=#67BE18>" + data.add * 100 + "%</color> 乘客";
         durationText.text = Global.TimeFormatColor(data.duration, "#67BE18");
@@ -64,7 +64,7 @@ public class PropagandaView : MonoBehaviour
         var data = SingletonBase<GameConfigManager>.instance.Config.PropagandaConfig[index];
         _id = data.id;
         _cost = SingletonBase<GameDataManager>.instance.GetFacilityEarnTotalPerS();
-        _cost *= BigInteger.Parse(data.newCost); ;
+        _cost *= BigInteger.Parse(data.newCost);
         titleText.text = data.name;
         addText.text = "<color=#ADEE20>" + data.add * 100 + "%</color> 乘客";
         durationText.text = Global.TimeFormatColor(data.duration, "#ADEE20");

@@ -272,9 +272,7 @@ namespace PassengerTransportTycoon
                     intervval = 1;
                 }
 
-                double a = (double) result;
-                a = a / intervval;
-                result = new BigInteger(a);
+                result = new BigInteger((double) result / intervval);
             }
 
             return result;

@@ -40,8 +40,7 @@ namespace PassengerTransportTycoon.MeshCreator
                 v = 1 - v;
             }
             var w = 1 - u - v;
-            Vector3 weights = new Vector3(u, v, w);
-            return weights.x * triangle.v0 + weights.y * triangle.v1 + weights.z * triangle.v2;
+            return u * triangle.v0 + v * triangle.v1 + w * triangle.v2;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace PassengerTransportTycoon.MeshCreator
 
             // Heron's formula. Sides 3, 4, 5 give s = 6 and area sqrt(6·3·2·1) = 6. A degenerate
             // triangle gives 0.
-            var a = Vector3.Distance(v0, v1);;
+            var a = Vector3.Distance(v0, v1);
             var b = Vector3.Distance(v1, v2);
             var c = Vector3.Distance(v2, v0);
             var s = (a + b + c) / 2;

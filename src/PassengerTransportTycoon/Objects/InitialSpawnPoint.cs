@@ -92,7 +92,6 @@ namespace PassengerTransportTycoon.Objects
                 else if (id == 101 && Singleton<GameManager>.instance.personCount == 0 && spawnMaxNum != -1)
                 {
                     var go = CreateGO();
-                    var p = go.GetComponent<Passenger>();
                     Singleton<GuideManager>.instance.LookAt = go;
                 }
             }
@@ -130,7 +129,6 @@ namespace PassengerTransportTycoon.Objects
                     var go= CreateGO();
                     if (id == 101)
                     {
-                        var p = go.GetComponent<Passenger>();
                         if (isIgnoreInterval)
                         {
                             spawnInterval= 0.1f;
@@ -144,8 +142,7 @@ namespace PassengerTransportTycoon.Objects
 
                     if (id == 103)
                     {
-                        var p =go.GetComponent<Transport>();
-                        p.isCar = true;
+                        go.GetComponent<Transport>().isCar = true;
                         Singleton<GameManager>.instance.CarReadyPatkCount++;
                         spawnInterval = 60f / Global.CarPerMinute();
                     }
