@@ -374,9 +374,9 @@ public class FacilityCom : BaseCom
 		if (_isWillUnlock)
 		{
 			_timer += Time.deltaTime;
-			// Waits over half a second and until the guide camera state is 0. _timer is never
+			// Waits over half a second and until the guide camera has stopped. _timer is never
 			// reset, so a later unlock skips the wait.
-			if (_timer > 0.5f && Singleton<GuideManager>.instance.cameraState == 0)
+			if (_timer > 0.5f && Singleton<GuideManager>.instance.cameraState == CameraState.Stop)
 			{
 				_isWillUnlock = false;
 				unLock();

@@ -50,10 +50,10 @@ public class LvUpBuildItem : MonoBehaviour, EventListener<QueueEvent>
         {
             // Every 10 levels switches the icon. Level 100 gives 10, which is clamped to 9, so
             // index 9 is the highest sprite looked up. Building 2 always uses sprite 0.
-            int spriteLvId = _level / 10;
-            if(spriteLvId == 10)
+            int spriteLvId = _level / Config.Building_Skin_Total;
+            if(spriteLvId == Config.Building_Skin_Total)
             {
-                spriteLvId = 9;
+                spriteLvId = Config.Building_Skin_Total - 1;
             }
             iconImage.sprite = Resources.Load<Sprite>("Sprites/BuildIcon/"+ _parentId + "/"+ spriteLvId);
             iconImage.SetNativeSize();
@@ -76,10 +76,10 @@ public class LvUpBuildItem : MonoBehaviour, EventListener<QueueEvent>
         _queueNum = Singleton<GameManager>.instance.buildQueueDic[_parentId][_idx];
         if (_parentId != 2)
         {
-            int spriteLvId = _level / 10;
-            if (spriteLvId == 10)
+            int spriteLvId = _level / Config.Building_Skin_Total;
+            if (spriteLvId == Config.Building_Skin_Total)
             {
-                spriteLvId = 9;
+                spriteLvId = Config.Building_Skin_Total - 1;
             }
             iconImage.sprite = Resources.Load<Sprite>("Sprites/BuildIcon/" + _parentId + "/" + spriteLvId);
             iconImage.SetNativeSize();

@@ -45,10 +45,10 @@ public class TicketMachine : MonoBehaviour
     {
 		// Changes skin every 10 levels, e.g. level 25 uses skin 2, and stops changing once the
 		// last skin is shown.
-		if (_modelIdx != SingletonBase<GameDataManager>.instance.GetBuildingLvById(ParentId, Index)/10 && _modelIdx < Config.Building_Skin_Total-1)
+		if (_modelIdx != SingletonBase<GameDataManager>.instance.GetBuildingLvById(ParentId, Index)/Config.Building_Skin_Total && _modelIdx < Config.Building_Skin_Total-1)
 		{
 			_modelDic[_modelIdx].gameObject.SetActive(false);
-			_modelIdx = SingletonBase<GameDataManager>.instance.GetBuildingLvById(ParentId, Index) / 10;
+			_modelIdx = SingletonBase<GameDataManager>.instance.GetBuildingLvById(ParentId, Index) / Config.Building_Skin_Total;
 			_modelDic[_modelIdx].gameObject.SetActive(true);
 		}
 	}
